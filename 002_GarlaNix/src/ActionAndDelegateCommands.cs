@@ -1,0 +1,9 @@
+namespace GarlaNix
+{
+    /// <summary>
+    /// Declares no members, so it adds no behaviour of its own.
+    /// </summary>
+    class ActionAndDelegateCommands
+    {
+    }
+}

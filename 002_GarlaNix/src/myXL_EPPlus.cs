@@ -1,0 +1,165 @@
+using OfficeOpenXml;
+using OfficeOpenXml.Style;
+using System;
+using System.Data;
+using System.Drawing;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace GarlaNix
+{
+    public class myXL_EPPlus
+    {
+        public static DataTable GetDataTableFromExcel(string path, int startRow, int footerRowQty)
+        {
+            // EPPlus needs a license context set before any package is used.
+            ExcelPackage.LicenseContext = LicenseContext.Commercial;
+            // Any failure, including a missing file, a workbook without sheets or an empty sheet
+            // with no Dimension, returns a one-column "error" table holding the message instead of
+            // throwing, so callers must check for that column.
+            using (var pck = new OfficeOpenXml.ExcelPackage())
+            {
+                try
+                {
+                    using (var stream = File.OpenRead(path))
+                    {
+                        pck.Load(stream);
+                    }
+                    var ws = pck.Workbook.Worksheets.First();
+                    DataTable tbl = new DataTable();
+
+
+                    //startRow will determine if worksheet has header or not
+                    foreach (var firstRowCell in ws.Cells[startRow, 1, 1, ws.Dimension.End.Column])
+                    {
+                        // A startRow of 0 or less produces generated names such as "Column 1".
+                        tbl.Columns.Add(startRow > 0 ? firstRowCell.Text : string.Format("Column {0}", firstRowCell.Start.Column));
+                    }
+                    var startRowFetchData = startRow + 1;
+                    // The last footerRowQty rows are dropped: a sheet ending at row 20 with 2
+                    // footer rows is read up to row 18.
+                    for (int rowNum = startRowFetchData; rowNum <= ws.Dimension.End.Row - footerRowQty; rowNum++)
+                    {
+                        var wsRow = ws.Cells[rowNum, 1, rowNum, ws.Dimension.End.Column];
+                        DataRow row = tbl.Rows.Add();
+                        foreach (var cell in wsRow)
+                        {
+                            // Sheet column 1 maps to table column 0. Only displayed text is
+                            // copied, so every table column holds strings.
+                            row[cell.Start.Column - 1] = cell.Text;
+                        }
+                    }
+                    return tbl;
+                }
+                catch (Exception e)
+                {
+                    var tbl = new DataTable()
+                    {
+                        Columns = { "error" }
+                    };
+                    DataRow row = tbl.NewRow(); row[0] = e.Message; tbl.Rows.Add(row);
+                    return tbl;
+                }
+            }
+        }
+
+        public static void ExportDataTableToExcelSimple(DataTable dataTable)
+        {
+            SaveFileDialog dialogue = new SaveFileDialog();
+            dialogue.DefaultExt = ".xlsx";
+            if (dialogue.ShowDialog() == DialogResult.OK)
+            {
+                 string file = dialogue.FileName;
+                 ExcelPackage.LicenseContext = LicenseContext.Commercial;
+                 using (var pck = new OfficeOpenXml.ExcelPackage(file))
+                 {
+                     var ws = pck.Workbook.Worksheets.Add("Sheet A");
+                     ws.Cells["A1"].LoadFromDataTable(dataTable, true);
+                     pck.Save();
+                 }
+            }    
+        }
+
+        public static void ExportDataTableToExcel(DataTable dataGridView1)
+        {
+            string file = string.Empty;
+            SaveFileDialog dialogue = new SaveFileDialog();
+            dialogue.DefaultExt = ".xlsx";
+            dialogue.Filter = "Excel files (*.xlsx)|*.xlsx";
+            dialogue.FilterIndex = 2;
+            dialogue.RestoreDirectory = true;
+            if (dialogue.ShowDialog() == DialogResult.OK)
+            {
+                file = dialogue.FileName;
+            }
+            else return;
+            ExcelPackage.LicenseContext = LicenseContext.Commercial;
+                using (var pck = new OfficeOpenXml.ExcelPackage())
+                {
+                    var ws = pck.Workbook.Worksheets.Add("Sheet A");
+
+                        for (int j = 1; j < dataGridView1.Columns.Count + 1; j++)
+                        {
+                            // The marker is stripped so it never appears in the sheet's header
+                            // text.
+                            ws.Cells[1, j].Value = dataGridView1.Columns[j - 1].ColumnName.Replace("SuMhErE", "");
+                            ws.Cells[1, j].Style.Fill.PatternType = ExcelFillStyle.Solid;
+                            ws.Cells[1, j].Style.Fill.BackgroundColor.SetColor(Color.Gray);
+                            ws.Cells[1, j].Style.Font.Color.SetColor(Color.White);
+                            ws.Cells[1, j].Style.WrapText = true;
+                        }
+                    Decimal[] totalColSum = new Decimal[dataGridView1.Columns.Count];
+                    for (int i = 0; i < dataGridView1.Rows.Count; i++)
+                    {
+                        for (int j = 0; j < dataGridView1.Columns.Count; j++)
+                        {
+                            if (dataGridView1.Columns[j].GetType() == typeof(System.Windows.Forms.DataGridViewImageColumn))
+                            { continue; }
+                            else if (dataGridView1.Rows[i][j].GetType() != typeof(System.DateTime))
+                            {
+                                // Table row i lands in sheet row i + 2, because sheet rows start
+                                // at 1 and row 1 holds the headers.
+                                ws.Cells[i + 2, j + 1].Value = dataGridView1.Rows[i][j] != null ? dataGridView1.Rows[i][j].ToString() : "";
+                            }
+                            else
+                            {
+                                // Dates are written as text in the invariant general format, so
+                                // the output does not depend on the user's culture.
+                                ws.Cells[i + 2, j + 1].Value = dataGridView1.Rows[i][j] != null ? ((DateTime)(dataGridView1.Rows[i][j])).ToString("g", CultureInfo.InvariantCulture) : "";
+                            }
+
+                            // Columns whose name contains the "SuMhErE" marker are totalled.
+                            // DBNull counts as zero, and any other value must convert to decimal
+                            // or the export throws.
+                            if (dataGridView1.Columns[j].ColumnName.Contains("SuMhErE"))
+                            {
+                                var o = dataGridView1.Rows[i][j];
+                                if (o == DBNull.Value) o = "0";
+                                    totalColSum[j] += Convert.ToDecimal(o);
+
+                            }
+                        }
+                    }
+                    for (int j = 0; j < dataGridView1.Columns.Count; j++)
+                    {
+                        if (dataGridView1.Columns[j].ColumnName.Contains("SuMhErE"))
+                        {
+                            // Totals go one row below the data: with headers in row 1 and 10 data
+                            // rows, totals land in row 12.
+                            ws.Cells[dataGridView1.Rows.Count + 2, j + 1].Value = totalColSum[j];
+                            ws.Cells[dataGridView1.Rows.Count + 2, j + 1].Style.Fill.PatternType = ExcelFillStyle.Solid;
+                            ws.Cells[dataGridView1.Rows.Count + 2, j + 1].Style.Fill.BackgroundColor.SetColor(Color.Gray);
+                            ws.Cells[dataGridView1.Rows.Count + 2, j + 1].Style.Font.Color.SetColor(Color.White);
+                            ws.Cells[dataGridView1.Rows.Count + 2, j + 1].Style.Font.Bold = true;
+                        }
+                    }
+                    ws.Cells.AutoFitColumns();
+                    pck.Save();
+                    var excelFile = pck.GetAsByteArray();
+                    File.WriteAllBytes(file, excelFile);
+                }
+        }
+    }
+}
