@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Data.SqlClient;
 using System.Linq;
 using GarlaNix;
+using Quaberex_GarlaNix;
 using System.Data;
 using System.Windows;
 using System.Windows.Media.Imaging;
@@ -12,22 +13,14 @@ using System.Drawing;
 using AForge.Video;
 using AForge.Video.DirectShow;
 using System.Windows.Controls;
-using InTheHand.Net.Sockets;
-using InTheHand.Net.Bluetooth;
 using System.Windows.Threading;
 using System.Timers;
 using System.Security.Policy;
-using Llrp;
-using Llrp.Param;
-using Zen.Barcode;
 using System.Windows.Input;
 using System.Threading;
-using CSLibrary;
-using CSLibrary.Constants;
 using System.Text.Json;
 using System.Runtime.CompilerServices;
 using System.Net.Http;
-using Windows.UI.Xaml.Controls;
 
 namespace RFCommon
 {

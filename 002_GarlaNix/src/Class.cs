@@ -739,3 +739,26 @@ namespace GarlaNix
         public string ParameterName { get; }
     }
 }
+
+namespace GarlaNix
+{
+    /// <summary>
+    /// The label of a property: a resource key for its translation, and optionally an icon.
+    /// Enabled stays true and Icon null unless a named argument sets them.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property)]
+    public class DisplayAsAttribute : Attribute
+    {
+        private string translation;
+        private bool enabled = true;
+        private string icon;
+        public DisplayAsAttribute(string translation)
+        {
+            this.translation = translation;
+        }
+
+        public virtual string Translation { get => translation; set => translation = value; }
+        public virtual bool Enabled { get => enabled; set => enabled = value; }
+        public virtual string Icon { get => icon; set => icon = value; }
+    }
+}

@@ -18,7 +18,7 @@ namespace GarlaNix
         int caretPosition = 0;
 
 
-        QuaberexSearchBoxWithWatermark sbww;
+        TetrSearchBoxWithWatermark sbww;
         ProgressBar progress;
 
         string _searchstr;
@@ -48,7 +48,7 @@ namespace GarlaNix
                 };
             }
 
-            sbww = (QuaberexSearchBoxWithWatermark)template.FindName("SearchBoxADDCOMBO", this);
+            sbww = (TetrSearchBoxWithWatermark)template.FindName("SearchBoxADDCOMBO", this);
             if (sbww != null)
             {
                 sbww.TextChanged += Sbww_TextChanged;

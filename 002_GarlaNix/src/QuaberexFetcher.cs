@@ -1,6 +1,3 @@
-using OfficeOpenXml;
-using OfficeOpenXml.Style;
-using SpicyTaco.AutoGrid;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -18,10 +15,7 @@ using System.Windows.Documents;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using System.Windows.Xps.Packaging;
-using TetraCore;
-using TetraCore.Classes.Logs;
 using MouseEventArgs = System.Windows.Input.MouseEventArgs;
-using Excel = Microsoft.Office.Interop.Excel;
 
 namespace GarlaNix
 {

@@ -12,8 +12,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Reflection;
-using ERP.DATACLASS;
-using Xceed.Wpf.Toolkit.Primitives;
 using System.Windows.Media.Imaging;
 
 namespace GarlaNix
@@ -121,8 +119,8 @@ namespace GarlaNix
             if (NAVFillForm.ObjectDifferences?.Count() > 0)
             {
                 // EDITMODE.IsNew is read here, when the log is written. Whether a record counts as
-                // INSERT or UPDATE therefore follows the form's state at that moment.
-                await QuaberexServerActions.SaveLog(NAVFillForm.BizClassType, NAVFillForm.BizEntityID, Convert.ToInt32(userID.ToString()), EDITMODE.IsNew ? OperationNature.INSERT : OperationNature.UPDATE , NAVFillForm.BizDocType, _DB_.ToString(), NAVFillForm.ObjectDifferences);
+                // Create or Update therefore follows the form's state at that moment.
+                await QuaberexServerActions.SaveLog(NAVFillForm.BizClassType, NAVFillForm.BizEntityID, Convert.ToInt32(userID.ToString()), EDITMODE.IsNew ? OperationNature.Create : OperationNature.Update , NAVFillForm.BizDocType, _DB_.ToString(), NAVFillForm.ObjectDifferences);
             }
         }
 
@@ -473,7 +471,7 @@ namespace GarlaNix
                         isItNormal = true;
                     }
                     /////////////LIST ONLY///////////
-                    if (prop_attr.PropertyInfo.PropertyType.ToString().Contains("`1[QuaberexCommons.QuaberexMoney]"))
+                    if (prop_attr.PropertyInfo.PropertyType.ToString().Contains("`1[GarlaNix.QuaberexMoney]"))
                     {
                         QuaberexUltraGrid grid = new QuaberexUltraGrid()
                         {

@@ -181,7 +181,7 @@ namespace GarlaNix
                 return;
             }
 
-            BackImage.Source = CONVERTER_BITMAP_BYTE.ImageSource_FromFile(myDialog.FileName);
+            BackImage.Source = QuaberexImageProcessingExtensions.ImageSource_FromFile(myDialog.FileName);
 
             byte[] _maBILEDI = CONVERTER_BITMAP_BYTE.BitmapSource_to_ByteArray(BackImage.Source as System.Windows.Media.Imaging.BitmapSource);
             // Records the size before optimisation, or 0 when the conversion gives null.
@@ -202,7 +202,7 @@ namespace GarlaNix
             if (BizIconColorVisibility == System.Windows.Visibility.Visible && BizAutoChangeColor == true)
             {
                 //'Sadece ikon olduğu ve kullanıcı rengini seçtiği zaman işleme alacak'
-                CONVERTER_BITMAP_BYTE.SourceTargetImagesClass _cevapVeKaynak = CONVERTER_BITMAP_BYTE.MAKE_CHANGES_TO_ICONS((System.Drawing.Bitmap)CONVERTER_BITMAP_BYTE.BitmapSource_To_Bitmap(_yeniREsimKaynagi as System.Windows.Media.Imaging.BitmapSource), (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#ff0000"), 20);
+                CONVERTER_BITMAP_BYTE.SourceTargetImagesClass _cevapVeKaynak = QuaberexImageProcessingExtensions.Quaberex_MAKE_CHANGES_TO_ICONS((System.Drawing.Bitmap)QuaberexImageProcessingExtensions.Quaberex_BitmapSource_To_Bitmap(_yeniREsimKaynagi as System.Windows.Media.Imaging.BitmapSource), (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#ff0000"), 20);
                 // Assigning Source directly replaces the XAML binding to BizImageSource, so later
                 // changes to BizImageSource no longer reach this image.
                 BackImage.Source = (System.Windows.Media.ImageSource)_cevapVeKaynak.TargetBitmapSource;
@@ -303,7 +303,7 @@ namespace GarlaNix
             // BizIconColor must be a string that ColorConverter accepts, such as "#ff0000" or
             // "#80ff0000".
             System.Windows.Media.Color _renk = (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(BizIconColor);
-            CONVERTER_BITMAP_BYTE.SourceTargetImagesClass _cevapVeKaynak = CONVERTER_BITMAP_BYTE.MAKE_CHANGES_TO_ICONS(CONVERTER_BITMAP_BYTE.BitmapSource_To_Bitmap(_yeniREsimKaynagi as System.Windows.Media.Imaging.BitmapSource), _renk, 20);
+            CONVERTER_BITMAP_BYTE.SourceTargetImagesClass _cevapVeKaynak = QuaberexImageProcessingExtensions.Quaberex_MAKE_CHANGES_TO_ICONS(QuaberexImageProcessingExtensions.Quaberex_BitmapSource_To_Bitmap(_yeniREsimKaynagi as System.Windows.Media.Imaging.BitmapSource), _renk, 20);
             // Set through the CLR property so that its setter also recomputes
             // BizOptimizedSizeInBytes, which the next line then overwrites.
             BizImageSource = _cevapVeKaynak.TargetBitmapSource;

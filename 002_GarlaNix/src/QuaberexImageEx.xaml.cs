@@ -374,7 +374,7 @@ public static Bitmap CreateBitmapDeepCopy(Bitmap source)
 
 private void RotateButton_Click(object sender, System.Windows.RoutedEventArgs e)
 {
-    var bitmap = (BackImage.Source as System.Windows.Media.Imaging.BitmapSource).BitmapSource_To_Bitmap();
+    var bitmap = (BackImage.Source as System.Windows.Media.Imaging.BitmapSource).Quaberex_BitmapSource_To_Bitmap();
 
     // This turns the image a quarter turn clockwise, so 300x200 becomes 200x300. The input is the
     // displayed image, not ImageBin.
@@ -399,7 +399,7 @@ private void ChangeColor()
     // The detour through a string converts the picker's nullable colour into a
     // System.Windows.Media.Color.
     System.Windows.Media.Color newColor = (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(colorPicker.SelectedColor.ToString());
-    var theOUT = QuaberexImageProcessingExtensions.Quaberex_MAKE_CHANGES_TO_ICONS((bitmapImage as System.Windows.Media.Imaging.BitmapSource).BitmapSource_To_Bitmap(), newColor, 20);
+    var theOUT = QuaberexImageProcessingExtensions.Quaberex_MAKE_CHANGES_TO_ICONS((bitmapImage as System.Windows.Media.Imaging.BitmapSource).Quaberex_BitmapSource_To_Bitmap(), newColor, 20);
 
     // The bytes and size below are derived from this new source, so this assignment must come
     // first.
@@ -566,14 +566,14 @@ private void image1_Drop(object sender, DragEventArgs e)
                 }
                 else
                 {
-                    (this.DataContext as CLASS_IMAGE_EDITABLE).ImageBin = (CONVERTER_BITMAP_BYTE.ImageSource_FromFile(files[0]) as System.Windows.Media.Imaging.BitmapSource).BitmapSource_to_ByteArray();
+                    (this.DataContext as CLASS_IMAGE_EDITABLE).ImageBin = (QuaberexImageProcessingExtensions.ImageSource_FromFile(files[0]) as System.Windows.Media.Imaging.BitmapSource).BitmapSource_to_ByteArray();
                 }
 
             }
             else
             {
                 // Without an editable DataContext, only the display changes and no data is stored.
-                BackImage.Source = CONVERTER_BITMAP_BYTE.ImageSource_FromFile(files[0]);
+                BackImage.Source = QuaberexImageProcessingExtensions.ImageSource_FromFile(files[0]);
             }
         }
     }

@@ -1,8 +1,6 @@
 using System.Security.Cryptography.X509Certificates;
 using System.Windows;
 using System.Windows.Xps.Packaging;
-using TetraCore;
-using TetraCore.Classes.Language;
 using static GarlaNix.QuaberexFetcher;
 using static GarlaNix.QuaberexPrint;
 

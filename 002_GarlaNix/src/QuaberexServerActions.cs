@@ -176,7 +176,7 @@ namespace GarlaNix
                 {
                     if (theProp.PropertyInfo.PropertyType.FullName.Contains("List`1[[GarlaNix.XMLLangString"))
                         comm.Parameters.AddWithValue(theProp.NameInSql!, (theProp.PropertyInfo.GetValue(theItem) as List<XMLLangString>)!.Quaberex_LangXMLlistToStringApp(theItem.GetType().Name));
-                    else if (theProp.PropertyInfo.PropertyType.FullName.Contains("QuaberexCommons.QuaberexMoney"))
+                    else if (theProp.PropertyInfo.PropertyType.FullName.Contains("GarlaNix.QuaberexMoney"))
                     {
                         string? xmlList = (theProp.PropertyInfo.GetValue(theItem) as List<QuaberexMoney>).QuaberexSerializeToStringAsXML();
                         comm.Parameters.AddWithValue(theProp.NameInSql!, xmlList);

@@ -18,8 +18,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using MaterialDesignThemes.Wpf;
 using AutoGrid;
-using EPPlusExcel = OfficeOpenXml;
-using static AutoGrid.ExportHelper;
 
 namespace GarlaNix                                                             
 {
@@ -713,9 +711,9 @@ namespace GarlaNix
 
             // The search box is routed through the same handler and identified by the name
             // BTN_SEARCH.
-            if (sender is QuaberexSearchBoxWithWatermark)
+            if (sender is TetrSearchBoxWithWatermark)
             {
-                if(((QuaberexSearchBoxWithWatermark)sender).Name == "BTN_SEARCH")
+                if(((TetrSearchBoxWithWatermark)sender).Name == "BTN_SEARCH")
                 {
                     RaiseBizButtonClickEvent();
                 }

@@ -15,7 +15,6 @@ namespace GarlaNix
         public static DataTable GetDataTableFromExcel(string path, int startRow, int footerRowQty)
         {
             // EPPlus needs a license context set before any package is used.
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
             // Any failure, including a missing file, a workbook without sheets or an empty sheet
             // with no Dimension, returns a one-column "error" table holding the message instead of
             // throwing, so callers must check for that column.
@@ -72,8 +71,7 @@ namespace GarlaNix
             if (dialogue.ShowDialog() == DialogResult.OK)
             {
                  string file = dialogue.FileName;
-                 ExcelPackage.LicenseContext = LicenseContext.Commercial;
-                 using (var pck = new OfficeOpenXml.ExcelPackage(file))
+                 using (var pck = new OfficeOpenXml.ExcelPackage(new FileInfo(file)))
                  {
                      var ws = pck.Workbook.Worksheets.Add("Sheet A");
                      ws.Cells["A1"].LoadFromDataTable(dataTable, true);
@@ -95,7 +93,6 @@ namespace GarlaNix
                 file = dialogue.FileName;
             }
             else return;
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
                 using (var pck = new OfficeOpenXml.ExcelPackage())
                 {
                     var ws = pck.Workbook.Worksheets.Add("Sheet A");

@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GarlaNix;
+
+namespace RFCommon
+{
+    /// <summary>An RFID tag as read: its EPC.</summary>
+    public interface ITag
+    {
+        string tagid { get; }
+    }
+
+    public class RFTag : ITag
+    {
+        public RFTag(string tagid) { this.tagid = tagid; }
+        public string tagid { get; }
+        public override string ToString() => tagid;
+    }
+
+    /// <summary>
+    /// Something that carries tags: its tags are one text column of tag IDs (comma, semicolon or
+    /// space separated), and TagsBox holds one ITag per ID.
+    /// </summary>
+    public abstract class TaggedThing
+    {
+        [IsPrimaryKey(true)]
+        public int ID { get; set; }
+
+        [DisplayAs("C_NAME")]
+        public string Name { get; set; }
+
+        [DisplayAs("C_TAGS")]
+        public string Tags { get; set; }
+
+        [IgnoreRender(true)]
+        public List<ITag> TagsBox => (Tags ?? "").Split(new[] { ',', ';', ' ', '\r', '\n', '\t' }, StringSplitOptions.RemoveEmptyEntries)
+            .Select(t => (ITag)new RFTag(t)).ToList();
+
+        public override string ToString() => Name;
+    }
+
+    /// <summary>A cell of the warehouse.</summary>
+    [DisplayClassAs("C_CELL", "Zones", "ICON_CELL", "__ZONES")]
+    public class Zone : TaggedThing { }
+
+    /// <summary>A pallet.</summary>
+    [DisplayClassAs("C_PALLET", "ObjectList", "ICON_PALLET", "__OBJECTS_INDIVIDUAL")]
+    public class IndividualObject : TaggedThing { }
+
+    /// <summary>A forklift.</summary>
+    [DisplayClassAs("C_FORK", "MobileEquipment", "ICON_FORK", "__MOBILE_EQUIPMENT")]
+    public class MobileEquipment : TaggedThing { }
+}
