@@ -49,7 +49,7 @@ namespace System.Data.SqlClient
             try
             {
                 Directory.CreateDirectory(Folder);
-                Inner = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = FileOf(Database) }.ToString());
+                Inner = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = FileOf(Database), Pooling = false }.ToString());
                 Inner.Open();
             }
             catch (Exception ex)
