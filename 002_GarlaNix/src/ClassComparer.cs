@@ -56,9 +56,9 @@ namespace GarlaNix
                             if (prAAttr != null && prAAttr.Any())
                             {
                                 var text = prAAttr[0].Translation;
-                                // TryFindResource gives null when no resource has this key, which
-                                // falls back to the raw Translation text.
-                                var trans = Application.Current.TryFindResource(prAAttr[0].Translation) as string;
+                                // GetResourceAsString gives the raw Translation text when no
+                                // resource has this key.
+                                var trans = prAAttr[0].Translation.GetResourceAsString();
                                 if (!string.IsNullOrEmpty(trans))
                                 {
                                     // When two properties resolve to the same label, only the

@@ -55,7 +55,7 @@ namespace GarlaNix
         }
 
         [IgnoreRender(true)]
-        public bool HasErrors => GetErrors(null).OfType<object>().Any();
+        public bool HasErrors => _localerrors.Count > 0;
 
         [IgnoreRender(true)]
         public string Message

@@ -30,8 +30,10 @@ namespace GarlaNix
                     DataTable tbl = new DataTable();
 
 
-                    //startRow will determine if worksheet has header or not
-                    foreach (var firstRowCell in ws.Cells[startRow, 1, 1, ws.Dimension.End.Column])
+                    //startRow will determine if worksheet has header or not; without one the
+                    //first row gives the column count
+                    var headerRow = Math.Max(startRow, 1);
+                    foreach (var firstRowCell in ws.Cells[headerRow, 1, headerRow, ws.Dimension.End.Column])
                     {
                         // A startRow of 0 or less produces generated names such as "Column 1".
                         tbl.Columns.Add(startRow > 0 ? firstRowCell.Text : string.Format("Column {0}", firstRowCell.Start.Column));
