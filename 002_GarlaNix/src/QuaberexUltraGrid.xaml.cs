@@ -4,6 +4,7 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Data;
 using System.Diagnostics;
+using System.Linq;
 using System.Printing;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -229,9 +230,23 @@ namespace GarlaNix
             return factoryLR;
         }
 
+        /// <summary>
+        /// With BizAutoGenerateHeader, a generated column takes its header from the item class's
+        /// attributes, and a property that is not shown gets no column.
+        /// </summary>
         private void QuaberexUltraGrid_AutoGeneratingColumn(object sender, DataGridAutoGeneratingColumnEventArgs e)
         {
-
+            if (!BizAutoGenerateHeader || !(e.PropertyDescriptor is PropertyDescriptor descriptor)) return;
+            if (myListElementType != descriptor.ComponentType)
+            {
+                myListElementType = descriptor.ComponentType;
+                propsandattributes = QuaberexFetcher.Fill_PropertiesAndAttributes(myListElementType, false);
+            }
+            var info = propsandattributes.FirstOrDefault(p => p.PropertyInfo.Name == e.PropertyName);
+            if (info == null) return;
+            if (!info.Show) { e.Cancel = true; return; }
+            e.Column.Header = null;
+            e.Column.HeaderTemplate = MakeHeaderTemplate(new ColumnHeaderAndWidth { ResourceKey = info.TranslationTag, PropertyInfo = info.PropertyInfo }, new DataTemplate());
         }
 
 
