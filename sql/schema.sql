@@ -16,3 +16,24 @@ CREATE TABLE [RFCommon_LOGS].[dbo].[ax_CrudLogs] (
     [MetaData] NVARCHAR(4000) NULL,
     [ClassType] INT NULL
 );
+
+-- Cells, pallets and forks with their tags (tag IDs separated by commas, semicolons or spaces).
+-- The edit form's delete sets Deleted = 1.
+CREATE TABLE [RFCommon].[dbo].[Zones] (
+    [ID] INT IDENTITY(1,1) PRIMARY KEY,
+    [Name] NVARCHAR(200) NULL,
+    [Tags] NVARCHAR(4000) NULL,
+    [Deleted] BIT NOT NULL DEFAULT 0
+);
+CREATE TABLE [RFCommon].[dbo].[ObjectList] (
+    [ID] INT IDENTITY(1,1) PRIMARY KEY,
+    [Name] NVARCHAR(200) NULL,
+    [Tags] NVARCHAR(4000) NULL,
+    [Deleted] BIT NOT NULL DEFAULT 0
+);
+CREATE TABLE [RFCommon].[dbo].[MobileEquipment] (
+    [ID] INT IDENTITY(1,1) PRIMARY KEY,
+    [Name] NVARCHAR(200) NULL,
+    [Tags] NVARCHAR(4000) NULL,
+    [Deleted] BIT NOT NULL DEFAULT 0
+);

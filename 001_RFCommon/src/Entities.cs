@@ -22,10 +22,13 @@ namespace RFCommon
     /// Something that carries tags: its tags are one text column of tag IDs (comma, semicolon or
     /// space separated), and TagsBox holds one ITag per ID.
     /// </summary>
-    public abstract class TaggedThing
+    public abstract class TaggedThing : BaseViewModel
     {
+        private int mID;
+
+        /// <summary>Announces its change, so that an open edit form leaves new mode once the row is inserted.</summary>
         [IsPrimaryKey(true)]
-        public int ID { get; set; }
+        public int ID { get => mID; set { mID = value; RaisePropertyChanged(); } }
 
         [DisplayAs("C_NAME")]
         public string Name { get; set; }
@@ -41,14 +44,14 @@ namespace RFCommon
     }
 
     /// <summary>A cell of the warehouse.</summary>
-    [DisplayClassAs("C_CELL", "Zones", "ICON_CELL", "__ZONES")]
+    [DisplayClassAs("C_CELL", "Zones", "ICON_CELL", "__ZONES", CanBeEasilyDeleted = true)]
     public class Zone : TaggedThing { }
 
     /// <summary>A pallet.</summary>
-    [DisplayClassAs("C_PALLET", "ObjectList", "ICON_PALLET", "__OBJECTS_INDIVIDUAL")]
+    [DisplayClassAs("C_PALLET", "ObjectList", "ICON_PALLET", "__OBJECTS_INDIVIDUAL", CanBeEasilyDeleted = true)]
     public class IndividualObject : TaggedThing { }
 
     /// <summary>A forklift.</summary>
-    [DisplayClassAs("C_FORK", "MobileEquipment", "ICON_FORK", "__MOBILE_EQUIPMENT")]
+    [DisplayClassAs("C_FORK", "MobileEquipment", "ICON_FORK", "__MOBILE_EQUIPMENT", CanBeEasilyDeleted = true)]
     public class MobileEquipment : TaggedThing { }
 }
