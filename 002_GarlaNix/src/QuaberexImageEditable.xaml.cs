@@ -371,7 +371,8 @@ namespace GarlaNix
 
         private void ZoomButton_Click(object sender, RoutedEventArgs e)
         {
-
+            // The image is shown at its own size in a dialog over this window.
+            MaterialDesignThemes.Wpf.DialogHostEx.ShowDialog(this, new System.Windows.Controls.Image { Source = BackImage.Source, Stretch = System.Windows.Media.Stretch.None });
         }
 
 

@@ -459,6 +459,8 @@ private void SearchInternetButton_Click(object sender, System.Windows.RoutedEven
 
 private void ZoomButton_Click(object sender, System.Windows.RoutedEventArgs e)
 {
+    // The image is shown at its own size in a dialog over this window.
+    MaterialDesignThemes.Wpf.DialogHostEx.ShowDialog(this, new System.Windows.Controls.Image { Source = BackImage.Source, Stretch = System.Windows.Media.Stretch.None });
 }
 
 private void DeleteButton_Click(object sender, System.Windows.RoutedEventArgs e)
