@@ -240,12 +240,12 @@ namespace Microsoft.Synchronization.Data.SqlServer
 
         internal void RaiseApplyChangeFailed(Exception error, DataRow remote, DataRow local)
         {
-            DataTable Single(DataRow row) { var t = row.Table.Clone(); if (row != null) t.ImportRow(row); return t; }
+            DataTable Rows(params DataRow[] rows) { var t = remote.Table.Clone(); foreach (var row in rows) t.ImportRow(row); return t; }
             ApplyChangeFailed?.Invoke(this, new DbApplyChangeFailedEventArgs
             {
                 Error = error,
                 Context = this,
-                Conflict = new DbSyncConflict { ErrorMessage = error.Message, RemoteChange = Single(remote), LocalChange = local != null ? Single(local) : remote.Table.Clone() }
+                Conflict = new DbSyncConflict { ErrorMessage = error.Message, RemoteChange = Rows(remote), LocalChange = local != null ? Rows(local) : Rows() }
             });
         }
     }
