@@ -93,11 +93,6 @@ namespace RFCommon
         public override string ToString() => $"{Pallete?.Name} / {Cell?.Name} / {Fork?.Name}";
     }
 
-    public partial class SimPacketItem
-    {
-        public bool Passed { get; set; }
-    }
-
     /// <summary>
     /// A movement described as steps. Aggregated snapshots are fed in order; a step passes once at
     /// least MinMatches consecutive snapshots equal its ExpectedMatrix over at least
@@ -136,7 +131,6 @@ namespace RFCommon
             Seen.Fork = sm.Fork ?? Seen.Fork;
             if (runCount++ == 0) runStart = sm.Time;
             if (runCount < step.MinMatches || (sm.Time - runStart).TotalSeconds < step.MinSustainSeconds) return null;
-            step.Passed = true;
             runCount = 0;
             if (++CurrentStep < SimPacketItems.Count) return null;
             Completed = true;

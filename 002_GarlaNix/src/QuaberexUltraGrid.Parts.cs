@@ -56,7 +56,6 @@ namespace GarlaNix
     public partial class QuaberexUltraGrid
     {
         public event PropertyChangedEventHandler PropertyChanged;
-        protected void OnPropertyChanged(string name) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
 
         private System.Timers.Timer aTimer;
         private Type myListElementType;
