@@ -98,8 +98,6 @@ namespace System.Data.SqlClient
     {
         public SqlParameter(string name, object value) { ParameterName = name; Value = value; }
         public string ParameterName { get; set; }
-        public SqlDbType? SqlDbType { get; set; }
-        public int Size { get; set; }
         public object Value { get; set; }
     }
 
@@ -108,7 +106,7 @@ namespace System.Data.SqlClient
         readonly List<SqlParameter> items = new List<SqlParameter>();
         public int Count => items.Count;
         public SqlParameter AddWithValue(string parameterName, object value) { var p = new SqlParameter(parameterName, value); items.Add(p); return p; }
-        public SqlParameter Add(string parameterName, SqlDbType sqlDbType, int size) { var p = new SqlParameter(parameterName, null) { SqlDbType = sqlDbType, Size = size }; items.Add(p); return p; }
+        public SqlParameter Add(string parameterName, SqlDbType sqlDbType, int size) => AddWithValue(parameterName, null);
         public IEnumerator<SqlParameter> GetEnumerator() => items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
     }
