@@ -79,6 +79,8 @@ namespace RFCommon
             if (cycle.Count == 0) return;
             SimCycle.Process(cycle, __SimAggregatedQueue, Situations, SituationsFound, __SimPackets, __SimResults,
                 __BingoLeftInNewPlace, __BingoOnForkLiftButNotOffloaded, __BingoSimplyFound);
+            // A completed packet reads nothing more: detection starts afresh for the next movement.
+            if (__SimPackets.Any(p => p.Completed)) MakeFreshSimPacket();
             RefreshSimAggregatedQueue();
         }
 
