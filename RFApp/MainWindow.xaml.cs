@@ -49,11 +49,12 @@ namespace RFApp
 
         /// <summary>
         /// Called by an edit form, through dynamic, when a field's add button is pressed: opens a
-        /// form for a new item of that field's item type.
+        /// form for a new item of that field's item type, taken from the field's full list (a searched
+        /// field's ItemsSource is a List of object).
         /// </summary>
         public void GLOBAL_FORM_FILL(object sender, RoutedEventArgs e)
         {
-            var items = (sender as QuaberexLabeledComboBox)?.ItemsSource ?? (sender as QuaberexLabeledComboBox)?.ItemsSourceLazy as IEnumerable
+            var items = (sender as QuaberexLabeledComboBox)?.ItemsSourceLazy as IEnumerable ?? (sender as QuaberexLabeledComboBox)?.ItemsSource
                 ?? (sender as QuaberexLabeledMultiChoice)?.ItemsSource;
             var itemType = items?.GetType().GetInterfaces().Concat(new[] { items.GetType() })
                 .FirstOrDefault(t => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(System.Collections.Generic.IEnumerable<>))?.GetGenericArguments()[0];

@@ -74,6 +74,18 @@ public class ClassComparerTests
     }
 
     [Fact]
+    public void ACellsTagsBoxIsNoDifferenceOfItsOwn()
+    {
+        var cell = new RFCommon.Zone { Tags = "E1" };
+        var original = ClassComparer.DeepCopyReflection(cell);
+        cell.Tags = "E1 E2";
+        cell.SimpleIndex = 3;
+        // Tags is keyed by its translation, which needs WPF's resources and so is skipped here;
+        // TagsBox, worked out from Tags, must not be logged beside it.
+        Assert.Equal(new[] { "SimpleIndex" }, ClassComparer.GetDifferenceOfClassInstances<object>(original, cell).Keys);
+    }
+
+    [Fact]
     public void ReflectionCopyCopiesNestedClassesSharesSystemValuesAndSkipsDontCopy()
     {
         var source = new Sample { Name = "n", Ids = new List<int> { 5 }, Inner = new Inner { Label = "x" }, Secret = "s" };

@@ -25,16 +25,19 @@ namespace RFCommon
     public abstract class TaggedThing : BaseViewModel
     {
         private int mID;
+        private string mName;
+        private string mTags;
 
         /// <summary>Announces its change, so that an open edit form leaves new mode once the row is inserted.</summary>
         [IsPrimaryKey(true)]
         public int ID { get => mID; set { mID = value; RaisePropertyChanged(); } }
 
+        /// <summary>Name and Tags announce their changes, so that a grid shows what a form edited.</summary>
         [DisplayAs("C_NAME")]
-        public string Name { get; set; }
+        public string Name { get => mName; set { mName = value; RaisePropertyChanged(); } }
 
         [DisplayAs("C_TAGS")]
-        public string Tags { get; set; }
+        public string Tags { get => mTags; set { mTags = value; RaisePropertyChanged(); } }
 
         [IgnoreRender(true)]
         public List<ITag> TagsBox => (Tags ?? "").Split(new[] { ',', ';', ' ', '\r', '\n', '\t' }, StringSplitOptions.RemoveEmptyEntries)

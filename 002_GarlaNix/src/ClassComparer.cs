@@ -12,9 +12,10 @@ namespace GarlaNix
     public static class ClassComparer
     {
         /// <summary>
-        /// Compares each public instance property except ICommand ones by its JSON text, keyed by
-        /// DisplayAs translation, raw Translation key, or property name. On a null original the
-        /// outer catch leaves the result empty.
+        /// Compares each writable public instance property except ICommand ones by its JSON text,
+        /// keyed by DisplayAs translation, raw Translation key, or property name. A read-only
+        /// property is worked out from the others, as DeepCopyReflection leaves it, so it is not
+        /// compared. On a null original the outer catch leaves the result empty.
         /// </summary>
         public static Dictionary<string, (object old, object newly)> GetDifferenceOfClassInstances<TInstance>(TInstance original, TInstance mutated)
         {
@@ -23,7 +24,7 @@ namespace GarlaNix
             {
                 //these properties only.
                 var properties = original.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
-                    .Where(x => x.PropertyType != typeof(System.Windows.Input.ICommand))
+                    .Where(x => x.PropertyType != typeof(System.Windows.Input.ICommand) && x.CanWrite)
                     .ToArray();
                 // Mutated properties are matched by name, so the two arguments may have different
                 // runtime types; a name missing on mutated is skipped by the inner catch.

@@ -118,9 +118,9 @@ namespace GarlaNix
             var _DB_ = GMInstance.GetType().GetProperty("_DB_").GetValue(GMInstance);
             if (NAVFillForm.ObjectDifferences?.Count() > 0)
             {
-                // EDITMODE.IsNew is read here, when the log is written. Whether a record counts as
-                // Create or Update therefore follows the form's state at that moment.
-                await QuaberexServerActions.SaveLog(NAVFillForm.BizClassType, NAVFillForm.BizEntityID, Convert.ToInt32(userID.ToString()), EDITMODE.IsNew ? OperationNature.Create : OperationNature.Update , NAVFillForm.BizDocType, _DB_.ToString(), NAVFillForm.ObjectDifferences);
+                // The save has run by now and an insert has already turned the form to edit mode,
+                // so Create or Update follows _IsNew, the form's state before the save.
+                await QuaberexServerActions.SaveLog(NAVFillForm.BizClassType, NAVFillForm.BizEntityID, Convert.ToInt32(userID.ToString()), _IsNew ? OperationNature.Create : OperationNature.Update , NAVFillForm.BizDocType, _DB_.ToString(), NAVFillForm.ObjectDifferences);
             }
         }
 
@@ -651,7 +651,7 @@ namespace GarlaNix
                         Title = prop_attr.Translation,
                         ShowOrdinalNo = false,
                         AutoChangeColor = prop_attr.AutoChangeColor,
-                        ImageBin = _current_item as byte[],
+                        ImageBin = prop_attr.PropertyInfo.GetValue(_current_item) as byte[],
                         Tag = prop_attr.GetType().Name
                     };
                     QuaberexImageEditable imgcont = new QuaberexImageEditable()
@@ -661,6 +661,10 @@ namespace GarlaNix
                         Tag = prop_attr.GetType().Name
                     };
                     imgcont.SetResourceReference(QuaberexImageEditable.BizTitLeProperty, prop_attr.TranslationTag);
+                    JoinImage(imgcont);
+                    // The field keeps what the editor stores.
+                    if (prop_attr.PropertyInfo.PropertyType == typeof(byte[]))
+                        imgedtit1.PropertyChanged += (s, ev) => { if (ev.PropertyName == "ImageBin") prop_attr.PropertyInfo.SetValue(_current_item, imgedtit1.ImageBin); };
                     CONTROLS_IMAGES.Children.Add(imgcont);
                     Image img = new Image()
                     {
@@ -675,7 +679,6 @@ namespace GarlaNix
                         UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
                     });
                     CONTROLS_IMAGES.Children.Add(img);
-                    Debugger.Break();
                 }
                 // Properties of type CLASS_IMAGE_EDITABLE bring their own image object, which is
                 // used directly as the control's DataContext.
@@ -699,12 +702,23 @@ namespace GarlaNix
                         .GetValue(_current_item)
                     };
                     var ddd = imgcont.DataContext as CLASS_IMAGE_EDITABLE;
+                    JoinImage(imgcont);
 
                     CONTROLS_IMAGES.Children.Add(imgcont);
                 }
             }
         }
         #endregion
+
+        /// <summary>
+        /// The editor shows and stores its picture through its BizImageSource and BizImageInBytes;
+        /// both are joined to its CLASS_IMAGE_EDITABLE DataContext, whose ImageBin is saved.
+        /// </summary>
+        private static void JoinImage(QuaberexImageEditable editor)
+        {
+            editor.SetBinding(QuaberexImageEditable.BizImageSourceProperty, new Binding("ImageBinSource") { Mode = BindingMode.TwoWay });
+            editor.SetBinding(QuaberexImageEditable.BizImageInBytesProperty, new Binding("ImageBin") { Mode = BindingMode.TwoWay });
+        }
 
         /// <summary>
         /// Byte, SByte and all signed and unsigned integers, Decimal, Double and Single return
@@ -752,7 +766,6 @@ namespace GarlaNix
             var cima = quaberexImg.DataContext as CLASS_IMAGE_EDITABLE;
             var imgsrc = quaberexImg.BizImageSource as BitmapSource;
             quaberexImg.BizImageInBytes = imgsrc.BitmapSource_to_ByteArray();
-            Debugger.Break();
         }
 
         /// <summary>
@@ -793,6 +806,8 @@ namespace GarlaNix
                 // the user as the error.
                 if (err == "")
                 {
+                    // The log carries the saved row's ID, which an insert has just given.
+                    NAVFillForm.BizEntityID = EDITMODE.ID;
                     string _text = TryFindResource("C_SAVED") as string;
                     MessageBox.Show(_text);
                     MainSaveCompleted?.Invoke(this, _current_item);
