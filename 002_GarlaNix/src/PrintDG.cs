@@ -19,8 +19,8 @@ namespace GarlaNix
         {
             // The cast expects a bound column. Callers pass only columns filtered to
             // DataGridBoundColumn.
-            var header = (col as DataGridBoundColumn).Header as DataGridColumnHeader;
-            var control = header?.Template?.LoadContent() as Control;
+            var header = (col as DataGridBoundColumn).Header;
+            var control = (header as DataGridColumnHeader)?.Template?.LoadContent() as Control;
             // A templated header is read from the first TextBlock in its loaded template.
             // Otherwise the header's own ToString is used, which for a plain string header is the
             // text itself.
@@ -100,11 +100,11 @@ namespace GarlaNix
                 var headerbindinglist = new List<object>();
                 var headerspanlist = new List<ColPair>();
 
-                // ItemsSource must be a generic type with exactly one type argument; Single throws
-                // for non-generic sources or sources with several type arguments. Its public
-                // properties are matched against column binding paths to pick widths.
+                // The public properties of a generic source's one type argument are matched against
+                // column binding paths to pick widths; a DataView has none, and its columns take
+                // the default span.
                 var dctype = dataGrid.ItemsSource.GetType()
-                                .GetGenericArguments().Single().GetProperties();
+                                .GetGenericArguments().SingleOrDefault()?.GetProperties() ?? new PropertyInfo[0];
 
                 int i = 0;
 
@@ -159,17 +159,9 @@ namespace GarlaNix
                     {
                         for (int col = 0; col < headerbindinglist.Count(); col++)
                         {
-                            if (dataGrid.ItemsSource.ToString().ToLower() == "system.data.linqdataview")
-                            {
-                                tr.Cells.Add(new TableCell(new Paragraph(new Run(irow.Row.ItemArray[col].ToString()))));
-                            }
-                            else
-                            {
-                                tr.Cells.Add(new TableCell(new Paragraph(new Run(irow.GetType().GetProperty(headerbindinglist[col]).GetValue(irow, null)))));
-                                var tn = headerlist[col].ToString();
-                                System.Diagnostics.Debugger.Break();
-                            }
-                            tr.Cells[col].ColumnSpan = 4;
+                            // A row of any data view is read by position through ItemArray.
+                            tr.Cells.Add(new TableCell(new Paragraph(new Run(irow.Row.ItemArray[col].ToString()))));
+                            tr.Cells[col].ColumnSpan = headerspanlist[col].ColSpan;
                             tr.Cells[col].Padding = new Thickness(2);
                             tr.Cells[col].BorderBrush = Brushes.DarkGray;
                             tr.Cells[col].BorderThickness = new Thickness(0, 0, 1, 1);

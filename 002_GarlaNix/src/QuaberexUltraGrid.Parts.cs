@@ -12,6 +12,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
 using MaterialDesignThemes.Wpf;
+using static GarlaNix.QuaberexGridRules;
 
 namespace GarlaNix
 {
@@ -65,6 +66,8 @@ namespace GarlaNix
         private string createNewFromResource;
         private Popup filterPopup;
         private FilterCommon currentFilter;
+        /// <summary>The criteria as RowFilter text, under the same keys, for a DataView source.</summary>
+        private readonly Dictionary<string, string> rowFilters = new Dictionary<string, string>();
 
         public static readonly RoutedCommand ShowGroup = new RoutedCommand("ShowGroup", typeof(QuaberexUltraGrid));
         public static readonly RoutedCommand ShowFilter = new RoutedCommand("ShowFilter", typeof(QuaberexUltraGrid));
@@ -154,7 +157,14 @@ namespace GarlaNix
         public event RoutedEventHandler BizSAVE_Clicked { add { AddHandler(__SAVEClickEvent, value); } remove { RemoveHandler(__SAVEClickEvent, value); } }
         public event RoutedEventHandler BizSEARCH_Clicked { add { AddHandler(__SEARCHClickEvent, value); } remove { RemoveHandler(__SEARCHClickEvent, value); } }
 
-        protected virtual void RaiseEXPORTClickEvent() => RaiseEvent(new RoutedEventArgs(__EXPORTClickEvent));
+
+        /// <summary>Exports the shown rows and columns, headers as shown, then raises BizEXPORT_Clicked.</summary>
+        protected virtual void RaiseEXPORTClickEvent()
+        {
+            var columns = Columns.Where(c => c.Visibility == Visibility.Visible).OrderBy(c => c.DisplayIndex).Select(c => (c.Header as string ?? c.SortMemberPath, c.SortMemberPath));
+            myXL_EPPlus.ExportDataTableToExcel(ExportTable(Items.Cast<object>().Where(i => i != CollectionView.NewItemPlaceholder), columns, TotalledColumns));
+            RaiseEvent(new RoutedEventArgs(__EXPORTClickEvent));
+        }
         protected virtual void RaiseSEND_TO_BUFFERClickEvent() => RaiseEvent(new RoutedEventArgs(__SEND_TO_BUFFER_ClickEvent));
         protected virtual void RaiseGET_FROM_BUFFERClickEvent() => RaiseEvent(new RoutedEventArgs(__GET_FROM_BUFFER_ClickEvent));
         protected virtual void RaiseGET_FROM_XLClickEvent() => RaiseEvent(new RoutedEventArgs(__GET_FROM_XL_ClickEvent));
@@ -167,7 +177,10 @@ namespace GarlaNix
 
         private void Row_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            var row = QuaberexVisualHelper.FindParent<DataGridRow>(e.OriginalSource as DependencyObject);
+            var source = e.OriginalSource as DependencyObject;
+            // A Run, such as a group header's text, is no Visual: the search starts from the element that holds it.
+            while (source is ContentElement) source = LogicalTreeHelper.GetParent(source);
+            var row = QuaberexVisualHelper.FindParent<DataGridRow>(source);
             if (row != null && rowMouseClickIsSubscribed) RaiseMouseDoubleClickEvent(row);
         }
 
@@ -180,21 +193,13 @@ namespace GarlaNix
             aTimer?.Start();
         }
 
-        /// <summary>The value shown in the cell of the given binding path: a DataRowView column or a property.</summary>
-        private static object ValueOf(object item, string path)
-        {
-            if (string.IsNullOrEmpty(path) || item == null) return null;
-            if (item is DataRowView drv) return drv.Row.Table.Columns.Contains(path) ? drv[path] : null;
-            return item.GetType().GetProperty(path)?.GetValue(item);
-        }
-
-        private static string TextOf(object value) => value == null || value is DBNull ? "" : value.ToString();
-
         private void RefreshFilter()
         {
             var view = CollectionViewSource.GetDefaultView(ItemsSource);
             if (view == null) return;
-            view.Filter = criteria.Count == 0 ? null : item => criteria.Values.All(p => p(item));
+            // The view of a DataView takes no Filter predicate, but RowFilter text.
+            if (view.CanFilter) view.Filter = criteria.Count == 0 ? null : item => criteria.Values.All(p => p(item));
+            else if (view is BindingListCollectionView list && list.CanCustomFilter) list.CustomFilter = string.Join(" AND ", rowFilters.Values);
             RaiseFilteredEvent();
         }
 
@@ -204,13 +209,17 @@ namespace GarlaNix
             {
                 string text = BizSearchedText;
                 if (string.IsNullOrEmpty(text))
+                {
                     criteria.Remove("__search");
+                    rowFilters.Remove("__search");
+                }
                 else
                 {
                     var paths = EnableFullTextSearch
                         ? Columns.Select(c => c.SortMemberPath).ToList()
                         : Columns.Count > BizSearchColumn ? new List<string> { Columns[BizSearchColumn].SortMemberPath } : new List<string>();
                     criteria["__search"] = item => paths.Any(p => TextOf(ValueOf(item, p)).IndexOf(text, StringComparison.CurrentCultureIgnoreCase) >= 0);
+                    rowFilters["__search"] = SearchRowFilter(paths, text);
                 }
                 IsSearching = !string.IsNullOrEmpty(text);
                 RefreshFilter();
@@ -232,7 +241,8 @@ namespace GarlaNix
             currentFilter = new FilterCommon
             {
                 FieldName = field,
-                Values = ItemsSource.Cast<object>().Select(i => TextOf(ValueOf(i, field))).Distinct().OrderBy(t => t)
+                // A filtered DataView holds only the rows shown: the values come from all of its table's rows.
+                Values = (ItemsSource is DataView dv ? new DataView(dv.Table) : ItemsSource).Cast<object>().Select(i => TextOf(ValueOf(i, field))).Distinct().OrderBy(t => t)
                     .Select(t => new FilterCommon.Item { Text = t, IsChecked = checkedBefore == null || checkedBefore.Contains(t) }).ToList()
             };
             if (filterPopup == null)
@@ -256,13 +266,17 @@ namespace GarlaNix
         {
             GlobalFilterList.RemoveAll(f => f.FieldName == currentFilter.FieldName);
             if (currentFilter.Values.All(v => v.IsChecked))
+            {
                 criteria.Remove(currentFilter.FieldName);
+                rowFilters.Remove(currentFilter.FieldName);
+            }
             else
             {
                 GlobalFilterList.Add(currentFilter);
                 var field = currentFilter.FieldName;
                 var allowed = currentFilter.Checked;
                 criteria[field] = item => allowed.Contains(TextOf(ValueOf(item, field)));
+                rowFilters[field] = OneOfRowFilter(field, allowed);
             }
             filterPopup.IsOpen = false;
             RefreshFilter();
@@ -290,6 +304,7 @@ namespace GarlaNix
             string field = FieldOf(e.Parameter) ?? currentFilter?.FieldName;
             GlobalFilterList.RemoveAll(f => f.FieldName == field);
             criteria.Remove(field);
+            rowFilters.Remove(field);
             if (filterPopup != null) filterPopup.IsOpen = false;
             RefreshFilter();
         }
@@ -301,7 +316,11 @@ namespace GarlaNix
 
         private void RemoveAllFilterCommand(object sender, ExecutedRoutedEventArgs e)
         {
-            foreach (var filter in GlobalFilterList) criteria.Remove(filter.FieldName);
+            foreach (var filter in GlobalFilterList)
+            {
+                criteria.Remove(filter.FieldName);
+                rowFilters.Remove(filter.FieldName);
+            }
             GlobalFilterList.Clear();
             RefreshFilter();
         }
@@ -323,7 +342,7 @@ namespace GarlaNix
         private void DataGrid_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             BizGridCount = Items.Count;
-            PropertiesWithTotals = (TotalledColumns ?? "").Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries).Select(n => n.Trim())
+            PropertiesWithTotals = TotalledNames(TotalledColumns)
                 .Select(n => new PropertyAndTotal
                 {
                     PropertyName = n,

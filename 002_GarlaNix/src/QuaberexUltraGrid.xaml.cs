@@ -171,9 +171,9 @@ namespace GarlaNix
             factoryTB.SetValue(TextBlock.TextWrappingProperty, TextWrapping.Wrap);
             factoryTB.SetValue(TextBlock.TextTrimmingProperty, TextTrimming.CharacterEllipsis);
 
-            // A factory built with no type. Its properties are set as FrameworkElement and Control
-            // properties, and the TextBlock is added as its only child.
-            var factoryLR = new FrameworkElementFactory();
+            // A Label, whose FrameworkElement and Control properties are set, with the TextBlock as
+            // its only child.
+            var factoryLR = new FrameworkElementFactory(typeof(Label));
 
             factoryLR.SetValue(MarginProperty, new Thickness(0, 3, 3, 3));
             factoryLR.SetValue(Control.PaddingProperty, new Thickness(0, 3, 3, 3));
@@ -245,19 +245,21 @@ namespace GarlaNix
             var info = propsandattributes.FirstOrDefault(p => p.PropertyInfo.Name == e.PropertyName);
             if (info == null) return;
             if (!info.Show) { e.Cancel = true; return; }
-            e.Column.Header = null;
+            // The header keeps the text its template shows, for the export.
+            e.Column.Header = (string.IsNullOrEmpty(info.TranslationTag) ? null : TryFindResource(info.TranslationTag) as string) ?? info.PropertyInfo.Name;
             e.Column.HeaderTemplate = MakeHeaderTemplate(new ColumnHeaderAndWidth { ResourceKey = info.TranslationTag, PropertyInfo = info.PropertyInfo }, new DataTemplate());
         }
 
 
         /// <summary>
-        /// Swallows the wheel event and re-raises a copy on the nearest ScrollViewer ancestor, so
-        /// an inner grid scrolls its outer page instead of keeping the wheel to itself. The sender
-        /// must be a Control. If no ScrollViewer is found, FindParent's result is dereferenced
-        /// directly.
+        /// For a grid with BizFreezeUnderScrollView, swallows the wheel event and re-raises a copy
+        /// on the nearest ScrollViewer ancestor, so the grid scrolls its outer page instead of
+        /// keeping the wheel to itself; any other grid scrolls its own rows. The sender must be a
+        /// Control. If no ScrollViewer is found, FindParent's result is dereferenced directly.
         /// </summary>
         public void BizMouseWheelEventHandler(object sender, MouseWheelEventArgs e)
         {
+            if (!BizFreezeUnderScrollView) return;
             e.Handled = true;
             MouseWheelEventArgs eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta)
             {
