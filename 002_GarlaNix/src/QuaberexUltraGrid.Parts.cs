@@ -66,8 +66,6 @@ namespace GarlaNix
         private string createNewFromResource;
         private Popup filterPopup;
         private FilterCommon currentFilter;
-        /// <summary>The criteria as RowFilter text, under the same keys, for a DataView source.</summary>
-        private readonly Dictionary<string, string> rowFilters = new Dictionary<string, string>();
 
         public static readonly RoutedCommand ShowGroup = new RoutedCommand("ShowGroup", typeof(QuaberexUltraGrid));
         public static readonly RoutedCommand ShowFilter = new RoutedCommand("ShowFilter", typeof(QuaberexUltraGrid));
@@ -198,8 +196,8 @@ namespace GarlaNix
             var view = CollectionViewSource.GetDefaultView(ItemsSource);
             if (view == null) return;
             // The view of a DataView takes no Filter predicate, but RowFilter text.
-            if (view.CanFilter) view.Filter = criteria.Count == 0 ? null : item => criteria.Values.All(p => p(item));
-            else if (view is BindingListCollectionView list && list.CanCustomFilter) list.CustomFilter = string.Join(" AND ", rowFilters.Values);
+            if (view.CanFilter) view.Filter = criteria.Count == 0 ? null : item => criteria.Values.All(c => c.Test(item));
+            else if (view is BindingListCollectionView list && list.CanCustomFilter) list.CustomFilter = string.Join(" AND ", criteria.Values.Select(c => c.RowFilter));
             RaiseFilteredEvent();
         }
 
@@ -209,17 +207,13 @@ namespace GarlaNix
             {
                 string text = BizSearchedText;
                 if (string.IsNullOrEmpty(text))
-                {
                     criteria.Remove("__search");
-                    rowFilters.Remove("__search");
-                }
                 else
                 {
                     var paths = EnableFullTextSearch
                         ? Columns.Select(c => c.SortMemberPath).ToList()
                         : Columns.Count > BizSearchColumn ? new List<string> { Columns[BizSearchColumn].SortMemberPath } : new List<string>();
-                    criteria["__search"] = item => paths.Any(p => TextOf(ValueOf(item, p)).IndexOf(text, StringComparison.CurrentCultureIgnoreCase) >= 0);
-                    rowFilters["__search"] = SearchRowFilter(paths, text);
+                    criteria["__search"] = (item => paths.Any(p => TextOf(ValueOf(item, p)).IndexOf(text, StringComparison.CurrentCultureIgnoreCase) >= 0), SearchRowFilter(paths, text));
                 }
                 IsSearching = !string.IsNullOrEmpty(text);
                 RefreshFilter();
@@ -266,17 +260,13 @@ namespace GarlaNix
         {
             GlobalFilterList.RemoveAll(f => f.FieldName == currentFilter.FieldName);
             if (currentFilter.Values.All(v => v.IsChecked))
-            {
                 criteria.Remove(currentFilter.FieldName);
-                rowFilters.Remove(currentFilter.FieldName);
-            }
             else
             {
                 GlobalFilterList.Add(currentFilter);
                 var field = currentFilter.FieldName;
                 var allowed = currentFilter.Checked;
-                criteria[field] = item => allowed.Contains(TextOf(ValueOf(item, field)));
-                rowFilters[field] = OneOfRowFilter(field, allowed);
+                criteria[field] = (item => allowed.Contains(TextOf(ValueOf(item, field))), OneOfRowFilter(field, allowed));
             }
             filterPopup.IsOpen = false;
             RefreshFilter();
@@ -304,7 +294,6 @@ namespace GarlaNix
             string field = FieldOf(e.Parameter) ?? currentFilter?.FieldName;
             GlobalFilterList.RemoveAll(f => f.FieldName == field);
             criteria.Remove(field);
-            rowFilters.Remove(field);
             if (filterPopup != null) filterPopup.IsOpen = false;
             RefreshFilter();
         }
@@ -316,11 +305,7 @@ namespace GarlaNix
 
         private void RemoveAllFilterCommand(object sender, ExecutedRoutedEventArgs e)
         {
-            foreach (var filter in GlobalFilterList)
-            {
-                criteria.Remove(filter.FieldName);
-                rowFilters.Remove(filter.FieldName);
-            }
+            foreach (var filter in GlobalFilterList) criteria.Remove(filter.FieldName);
             GlobalFilterList.Clear();
             RefreshFilter();
         }

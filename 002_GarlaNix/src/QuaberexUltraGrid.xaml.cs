@@ -41,7 +41,8 @@ namespace GarlaNix
 
         Stopwatch stopWatchFilter = new Stopwatch();
 
-        private readonly Dictionary<string, System.Predicate<object>> criteria = new Dictionary<string, System.Predicate<object>>();
+        /// <summary>Each search or column filter as a predicate and as RowFilter text, for a DataView source.</summary>
+        private readonly Dictionary<string, (System.Predicate<object> Test, string RowFilter)> criteria = new Dictionary<string, (System.Predicate<object> Test, string RowFilter)>();
 
         /// <summary>
         /// Handler that marks mouse-down as handled. It stops the event from bubbling further
