@@ -140,10 +140,7 @@ namespace RFCommon
 
         public override string ToString() => PacketName + (Completed ? " ✓ " + CompletedTime.ToString("HH:mm:ss") : " " + CurrentStep + "/" + (SimPacketItems?.Count ?? 0));
     }
-}
 
-namespace RFCommon
-{
     /// <summary>What one reading cycle of the forklift simulation does with its raw snapshots.</summary>
     public static class SimCycle
     {

@@ -64,38 +64,30 @@ namespace GarlaNix
         static bool Near(System.Drawing.Color pixel, byte r, byte g, byte b, int tolerance) =>
             Math.Abs(pixel.R - r) <= tolerance && Math.Abs(pixel.G - g) <= tolerance && Math.Abs(pixel.B - b) <= tolerance;
 
-        /// <summary>
-        /// A copy of the bitmap where every pixel whose red, green and blue lie within the
-        /// tolerance of the colour's becomes fully transparent.
-        /// </summary>
-        public static System.Drawing.Bitmap MakeTransparent(System.Drawing.Bitmap bitmap, System.Drawing.Color color, int tolerance)
+        /// <summary>A 32-bit ARGB copy of the bitmap with each pixel given by the map.</summary>
+        static System.Drawing.Bitmap MapPixels(System.Drawing.Bitmap bitmap, Func<System.Drawing.Color, System.Drawing.Color> map)
         {
             var result = new System.Drawing.Bitmap(bitmap.Width, bitmap.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
             for (int y = 0; y < bitmap.Height; y++)
                 for (int x = 0; x < bitmap.Width; x++)
-                {
-                    var pixel = bitmap.GetPixel(x, y);
-                    result.SetPixel(x, y, Near(pixel, color.R, color.G, color.B, tolerance) ? System.Drawing.Color.Transparent : pixel);
-                }
+                    result.SetPixel(x, y, map(bitmap.GetPixel(x, y)));
             return result;
         }
 
         /// <summary>
         /// A copy of the bitmap where every pixel whose red, green and blue lie within the
+        /// tolerance of the colour's becomes fully transparent.
+        /// </summary>
+        public static System.Drawing.Bitmap MakeTransparent(System.Drawing.Bitmap bitmap, System.Drawing.Color color, int tolerance) =>
+            MapPixels(bitmap, pixel => Near(pixel, color.R, color.G, color.B, tolerance) ? System.Drawing.Color.Transparent : pixel);
+
+        /// <summary>
+        /// A copy of the bitmap where every pixel whose red, green and blue lie within the
         /// tolerance of oldColor's takes newColor's, keeping its own transparency.
         /// </summary>
-        public static System.Drawing.Bitmap ReplaceColor(System.Drawing.Bitmap bitmap, Color oldColor, Color newColor, int tolerance)
-        {
-            var result = new System.Drawing.Bitmap(bitmap.Width, bitmap.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
-            for (int y = 0; y < bitmap.Height; y++)
-                for (int x = 0; x < bitmap.Width; x++)
-                {
-                    var pixel = bitmap.GetPixel(x, y);
-                    result.SetPixel(x, y, Near(pixel, oldColor.R, oldColor.G, oldColor.B, tolerance)
-                        ? System.Drawing.Color.FromArgb(pixel.A, newColor.R, newColor.G, newColor.B) : pixel);
-                }
-            return result;
-        }
+        public static System.Drawing.Bitmap ReplaceColor(System.Drawing.Bitmap bitmap, Color oldColor, Color newColor, int tolerance) =>
+            MapPixels(bitmap, pixel => Near(pixel, oldColor.R, oldColor.G, oldColor.B, tolerance)
+                ? System.Drawing.Color.FromArgb(pixel.A, newColor.R, newColor.G, newColor.B) : pixel);
 
         public static class PhotoOptimizer
         {

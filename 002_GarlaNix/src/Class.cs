@@ -738,10 +738,7 @@ namespace GarlaNix
         /// </summary>
         public string ParameterName { get; }
     }
-}
 
-namespace GarlaNix
-{
     /// <summary>
     /// The label of a property: a resource key for its translation, and optionally an icon.
     /// Enabled stays true and Icon null unless a named argument sets them.

@@ -54,6 +54,10 @@ namespace GarlaNix
         /// <summary>Raised by the field's add button: the host opens a form for a new item of the field's list.</summary>
         public event RoutedEventHandler BizFromButtonClick { add { AddHandler(BizFromButtonClickEvent, value); } remove { RemoveHandler(BizFromButtonClickEvent, value); } }
 
+        /// <summary>An item's text at the path, the item's own text for no path, and an empty text for none.</summary>
+        protected static string TextAt(object item, string path) =>
+            (string.IsNullOrEmpty(path) ? item : item?.GetType().GetProperty(path)?.GetValue(item))?.ToString() ?? "";
+
         protected Button AddButton()
         {
             var add = new Button { Content = "+", Width = 22, Margin = new Thickness(2, 0, 0, 0) };
@@ -200,7 +204,7 @@ namespace GarlaNix
             search.TextChanged += (s, e) =>
             {
                 var all = (ItemsSourceLazy as IEnumerable)?.Cast<object>() ?? Enumerable.Empty<object>();
-                ItemsSource = all.Where(o => DisplayText(o).IndexOf(search.Text, StringComparison.CurrentCultureIgnoreCase) >= 0).ToList();
+                ItemsSource = all.Where(o => TextAt(o, Biz_DisplayMemberPath).IndexOf(search.Text, StringComparison.CurrentCultureIgnoreCase) >= 0).ToList();
                 combo.IsDropDownOpen = true;
             };
             DockPanel.SetDock(search, Dock.Left);
@@ -212,9 +216,6 @@ namespace GarlaNix
             panel.Children.Add(combo);
             Build(panel);
         }
-
-        private string DisplayText(object item) =>
-            (string.IsNullOrEmpty(Biz_DisplayMemberPath) ? item : item?.GetType().GetProperty(Biz_DisplayMemberPath)?.GetValue(item))?.ToString() ?? "";
     }
 
     /// <summary>
@@ -243,9 +244,6 @@ namespace GarlaNix
             Build(panel);
         }
 
-        private string ValueOf(object item, string path) =>
-            (string.IsNullOrEmpty(path) ? item : item?.GetType().GetProperty(path)?.GetValue(item))?.ToString() ?? "";
-
         private void Rebuild()
         {
             if (updating) return;
@@ -253,7 +251,7 @@ namespace GarlaNix
             boxes.Children.Clear();
             foreach (var item in ItemsSource?.Cast<object>() ?? Enumerable.Empty<object>())
             {
-                var box = new CheckBox { Content = ValueOf(item, Biz_DisplayMemberPath), Tag = ValueOf(item, BizSelectedValuePath), IsChecked = selected.Contains(ValueOf(item, BizSelectedValuePath)), Margin = new Thickness(0, 0, 8, 0) };
+                var box = new CheckBox { Content = TextAt(item, Biz_DisplayMemberPath), Tag = TextAt(item, BizSelectedValuePath), IsChecked = selected.Contains(TextAt(item, BizSelectedValuePath)), Margin = new Thickness(0, 0, 8, 0) };
                 box.Checked += (s, e) => Collect();
                 box.Unchecked += (s, e) => Collect();
                 boxes.Children.Add(box);

@@ -14,7 +14,6 @@ namespace GarlaNix
     {
         public static DataTable GetDataTableFromExcel(string path, int startRow, int footerRowQty)
         {
-            // EPPlus needs a license context set before any package is used.
             // Any failure, including a missing file, a workbook without sheets or an empty sheet
             // with no Dimension, returns a one-column "error" table holding the message instead of
             // throwing, so callers must check for that column.
