@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -225,7 +226,7 @@ namespace GarlaNix
     public class QuaberexLabeledMultiChoice : QuaberexUserControl
     {
         public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register("ItemsSource", typeof(IEnumerable), typeof(QuaberexLabeledMultiChoice),
-            new PropertyMetadata(null, (d, e) => ((QuaberexLabeledMultiChoice)d).Rebuild()));
+            new PropertyMetadata(null, (d, e) => ((QuaberexLabeledMultiChoice)d).FollowList(e)));
         public static readonly DependencyProperty SelectedIdsProperty = DependencyProperty.Register("SelectedIds", typeof(string), typeof(QuaberexLabeledMultiChoice),
             new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((QuaberexLabeledMultiChoice)d).Rebuild()));
         public IEnumerable ItemsSource { get => (IEnumerable)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
@@ -243,6 +244,16 @@ namespace GarlaNix
             panel.Children.Add(boxes);
             Build(panel);
         }
+
+        /// <summary>Rebuilds on the list's own changes too, so an item added from the field's form gets its box.</summary>
+        private void FollowList(DependencyPropertyChangedEventArgs e)
+        {
+            if (e.OldValue is INotifyCollectionChanged oldList) CollectionChangedEventManager.RemoveHandler(oldList, ListChanged);
+            if (e.NewValue is INotifyCollectionChanged newList) CollectionChangedEventManager.AddHandler(newList, ListChanged);
+            Rebuild();
+        }
+
+        private void ListChanged(object sender, NotifyCollectionChangedEventArgs e) => Rebuild();
 
         private void Rebuild()
         {
