@@ -76,8 +76,10 @@ namespace GarlaNix
         public static readonly RoutedCommand ClearSearchBox = new RoutedCommand("ClearSearchBox", typeof(QuaberexUltraGrid));
         public static readonly RoutedCommand RemoveAllFilter = new RoutedCommand("RemoveAllFilter", typeof(QuaberexUltraGrid));
 
-        static DependencyProperty Register<T>(string name, T defaultValue = default, PropertyChangedCallback changed = null) =>
-            DependencyProperty.Register(name, typeof(T), typeof(QuaberexUltraGrid), new FrameworkPropertyMetadata(defaultValue, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, changed));
+        /// <summary>Only a property that the grid itself writes binds two-way by default.</summary>
+        static DependencyProperty Register<T>(string name, T defaultValue = default, PropertyChangedCallback changed = null, bool twoWay = false) =>
+            DependencyProperty.Register(name, typeof(T), typeof(QuaberexUltraGrid), new FrameworkPropertyMetadata(defaultValue,
+                twoWay ? FrameworkPropertyMetadataOptions.BindsTwoWayByDefault : FrameworkPropertyMetadataOptions.None, changed));
 
         public static readonly DependencyProperty EnableFullTextSearchProperty = Register<bool>("EnableFullTextSearch");
         public static readonly DependencyProperty ProgressVisibilityProperty = Register("ProgressVisibility", Visibility.Collapsed);
@@ -86,7 +88,7 @@ namespace GarlaNix
         public static readonly DependencyProperty IsUsingClassObjectProperty = Register<bool>("IsUsingClassObject");
         public static readonly DependencyProperty IsAutoSearchedProperty = Register<bool>("IsAutoSearched");
         public static readonly DependencyProperty TotalledColumnsProperty = Register<string>("TotalledColumns", null, (d, e) => ((QuaberexUltraGrid)d).DataGrid_CollectionChanged(d, null));
-        public static readonly DependencyProperty IsSearchingProperty = Register<bool>("IsSearching");
+        public static readonly DependencyProperty IsSearchingProperty = Register<bool>("IsSearching", twoWay: true);
         public static readonly DependencyProperty IsDeepSearchedProperty = Register<bool>("IsDeepSearched");
         public static readonly DependencyProperty BizAutoGenerateHeadersProperty = Register<bool>("BizAutoGenerateHeader");
         public static readonly DependencyProperty BizHasEditColumnProperty = Register<bool>("BizHasEditColumn");
@@ -99,16 +101,16 @@ namespace GarlaNix
         public static readonly DependencyProperty SameLineSettingsContainerProperty = Register<ContentPresenter>("SameLineSettingsContainer");
         public static readonly DependencyProperty BizGridIconProperty = Register<object>("BizGridIcon");
         public static readonly DependencyProperty TitleProperty = Register<string>("Title");
-        public static readonly DependencyProperty BizGridCountProperty = Register<int>("BizGridCount");
-        public static readonly DependencyProperty BizCreateNewTextProperty = Register<string>("BizCreateNewText");
+        public static readonly DependencyProperty BizGridCountProperty = Register<int>("BizGridCount", twoWay: true);
+        public static readonly DependencyProperty BizCreateNewTextProperty = Register<string>("BizCreateNewText", twoWay: true);
         public static readonly DependencyProperty BizCreateNewItemProperty = Register<string>("BizCreateNewItem");
         public static readonly DependencyProperty BizExpanderTextProperty = Register<string>("BizExpanderText");
         public static readonly DependencyProperty ExpanderVisibilityProperty = Register("BizExpanderVisibility", Visibility.Collapsed);
         public static readonly DependencyProperty Biz_FirstHeaderVisibilityProperty = Register<Visibility>("BizFirstHeaderVisibility");
         public static readonly DependencyProperty FreezeUnderScrollViewProperty = Register<bool>("BizFreezeUnderScrollView");
         public static readonly DependencyProperty BizSourceIsDataTableProperty = Register<bool>("BizSourceIsDataTable");
-        public static readonly DependencyProperty Biz_SelectedDate_StartProperty = Register<DateTime?>("Biz_SelectedDate_Start");
-        public static readonly DependencyProperty Biz_SelectedDate_EndProperty = Register<DateTime?>("Biz_SelectedDate_End");
+        public static readonly DependencyProperty Biz_SelectedDate_StartProperty = Register<DateTime?>("Biz_SelectedDate_Start", twoWay: true);
+        public static readonly DependencyProperty Biz_SelectedDate_EndProperty = Register<DateTime?>("Biz_SelectedDate_End", twoWay: true);
         public static readonly DependencyProperty BizPERIODVisibilityProperty = Register("BizPERIOD_IsVisible", Visibility.Collapsed);
         public static readonly DependencyProperty BizPRINTVisibilityProperty = Register<Visibility>("BizPRINT_IsVisible");
         public static readonly DependencyProperty BizCREATEVisibilityProperty = Register<Visibility>("BizCREATE_IsVisible");
@@ -124,7 +126,7 @@ namespace GarlaNix
         public static readonly DependencyProperty BizCUSTOM_BUTTON_ONE_ICONProperty = Register<PackIconKind>("BizCUSTOM_BUTTON_ONE_ICON");
         public static readonly DependencyProperty BizCUSTOM_BUTTON_ONE_TEXTProperty = Register<string>("BizCUSTOM_BUTTON_ONE_TEXT");
         public static readonly DependencyProperty BizXL_TEMPLATE_IsVisibleProperty = Register("BizXL_TEMPLATE_IsVisible", Visibility.Collapsed);
-        public static readonly DependencyProperty TextBoxTextProperty = Register<string>("BizSearchedText", null, (d, e) => ((QuaberexUltraGrid)d).RestartSearchTimer());
+        public static readonly DependencyProperty TextBoxTextProperty = Register<string>("BizSearchedText", null, (d, e) => ((QuaberexUltraGrid)d).RestartSearchTimer(), true);
         public static readonly DependencyProperty BizSearchColumnProperty = Register<int>("BizSearchColumn");
         public static readonly DependencyProperty BizIDColumnProperty = Register<int>("BizIDColumn");
 
@@ -199,6 +201,13 @@ namespace GarlaNix
             if (view.CanFilter) view.Filter = criteria.Count == 0 ? null : item => criteria.Values.All(c => c.Test(item));
             else if (view is BindingListCollectionView list && list.CanCustomFilter) list.CustomFilter = string.Join(" AND ", criteria.Values.Select(c => c.RowFilter));
             RaiseFilteredEvent();
+        }
+
+        /// <summary>A new list, as on a reload, keeps the search and filters that are set.</summary>
+        protected override void OnItemsSourceChanged(IEnumerable oldValue, IEnumerable newValue)
+        {
+            base.OnItemsSourceChanged(oldValue, newValue);
+            if (criteria.Count > 0) RefreshFilter();
         }
 
         private void OnUserFinish(object sender, ElapsedEventArgs e)
