@@ -40,12 +40,18 @@ namespace RFApp
             QuaberexServerActions.sqlsett = sql;
 
             var gm = new GM { __CURRENT_USER = new TetrStaff { ID = settings.StaffID } };
-            gm.__ZONES = Load<Zone>("Zones");
-            gm.__OBJECTS_INDIVIDUAL = Load<IndividualObject>("ObjectList");
-            gm.__MOBILE_EQUIPMENT = Load<MobileEquipment>("MobileEquipment");
+            LoadData(gm);
 
             MainWindow = new MainWindow { DataContext = gm };
             MainWindow.Show();
+        }
+
+        /// <summary>Cells, pallets and forklifts from the database, at the start and on a grid's Reload.</summary>
+        public static void LoadData(GM gm)
+        {
+            gm.__ZONES = Load<Zone>("Zones");
+            gm.__OBJECTS_INDIVIDUAL = Load<IndividualObject>("ObjectList");
+            gm.__MOBILE_EQUIPMENT = Load<MobileEquipment>("MobileEquipment");
         }
 
         /// <summary>The rows of a table that are not deleted, with their tags.</summary>

@@ -42,6 +42,8 @@ namespace RFApp
 
         private void Grid_Create(object sender, RoutedEventArgs e) => OpenForm(Activator.CreateInstance((Type)((FrameworkElement)sender).Tag), null);
 
+        private void Grid_Reload(object sender, RoutedEventArgs e) => App.LoadData(Model);
+
         private void Grid_RowDoubleClick(object sender, RoutedEventArgs e)
         {
             if (e.OriginalSource is DataGridRow row) OpenForm(row.Item, null);

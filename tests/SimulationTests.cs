@@ -74,9 +74,13 @@ public class PacketTests
     public void SnapshotsFollowingThePutIntoCellStepsCompleteThePacket()
     {
         var packet = PutIntoCell();
+        var announced = new List<string>();
+        packet.PropertyChanged += (s, e) => announced.Add(e.PropertyName);
         var alerts = Feed(packet, Hold(true, false, false), Hold(false, true, false), Hold(false, true, true), Hold(true, false, false));
 
         Assert.True(packet.Completed);
+        Assert.Equal(packet.SimPacketItems.Count, announced.Count(n => n == nameof(SimPacket.CurrentStep)));
+        Assert.Contains(nameof(SimPacket.Completed), announced);
         Assert.Equal(clock.AddSeconds(-5), packet.CompletedTime);
         var alert = Assert.Single(alerts);
         Assert.Contains("into cell", alert.Message);

@@ -77,10 +77,11 @@ namespace RFCommon
                 if (!ReferenceEquals(before, after)) cycle.Add(after);
             }
             if (cycle.Count == 0) return;
+            // A completed packet reads nothing more: detection starts afresh for the next movement,
+            // and until then the packet list shows the completion.
+            if (__SimPackets.Any(p => p.Completed)) MakeFreshSimPacket();
             SimCycle.Process(cycle, __SimAggregatedQueue, Situations, SituationsFound, __SimPackets, __SimResults,
                 __BingoLeftInNewPlace, __BingoOnForkLiftButNotOffloaded, __BingoSimplyFound);
-            // A completed packet reads nothing more: detection starts afresh for the next movement.
-            if (__SimPackets.Any(p => p.Completed)) MakeFreshSimPacket();
             RefreshSimAggregatedQueue();
         }
 

@@ -97,17 +97,20 @@ namespace RFCommon
     /// A movement described as steps. Aggregated snapshots are fed in order; a step passes once at
     /// least MinMatches consecutive snapshots equal its ExpectedMatrix over at least
     /// MinSustainSeconds of their own times. A step whose NeedToPass is false is passed over when
-    /// the next step's matrix arrives.
+    /// the next step's matrix arrives. The packet announces its step and its completion.
     /// </summary>
-    public class SimPacket
+    public class SimPacket : BaseViewModel
     {
         public string PacketName { get; set; }
         public ObservableCollection<SimPacketItem> SimPacketItems { get; set; }
-        public bool Completed { get; set; }
-        public DateTime CompletedTime { get; set; }
-        public int CurrentStep { get; private set; }
+        public bool Completed { get => mCompleted; set { mCompleted = value; RaisePropertyChanged(); } }
+        public DateTime CompletedTime { get => mCompletedTime; set { mCompletedTime = value; RaisePropertyChanged(); } }
+        public int CurrentStep { get => mCurrentStep; private set { mCurrentStep = value; RaisePropertyChanged(); } }
         public ThreePropCollection Seen { get; } = new ThreePropCollection();
 
+        private bool mCompleted;
+        private DateTime mCompletedTime;
+        private int mCurrentStep;
         private int runCount;
         private DateTime runStart;
 

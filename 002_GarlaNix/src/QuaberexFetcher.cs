@@ -31,7 +31,7 @@ namespace GarlaNix
             PropertyInfo[] container = new PropertyInfo[] { };
             // Passing a Type lets callers describe a class without an instance; otherwise
             // reflecting on a Type object would list Type's own properties.
-            if (_current_item.GetType() == typeof(Type))
+            if (_current_item is Type)
                 container = (_current_item as Type).GetProperties();
             else
                 container = _current_item.GetType().GetProperties();
