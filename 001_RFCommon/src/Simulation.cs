@@ -140,8 +140,6 @@ namespace RFCommon
             CompletedTime = sm.Time;
             return new RFAlert { Message = $"{PacketName}: {Seen.Pallete?.Name} → {Seen.Cell?.Name}", Color = ColorEnum.Green };
         }
-
-        public override string ToString() => PacketName + (Completed ? " ✓ " + CompletedTime.ToString("HH:mm:ss") : " " + CurrentStep + "/" + (SimPacketItems?.Count ?? 0));
     }
 
     /// <summary>What one reading cycle of the forklift simulation does with its raw snapshots.</summary>
