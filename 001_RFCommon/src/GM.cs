@@ -217,14 +217,15 @@ namespace RFCommon
 
             // There is no equality check, so assigning the same device again still stops,
             // requeries and restarts the camera. The order matters: the old source stops first,
-            // resolutions are loaded for the new device, and then capture starts.
+            // resolutions are loaded for the new device, and then capture starts. Applying the
+            // quality to the new resolutions may already have started it, so it is restarted.
             set
             {
                 _currentDevice = value;
                 OnPropertyChanged("CurrentDevice");
                 StopCamera();
                 GetResolutions();
-                StartCamera();
+                RestartCamera();
             }
         }
 
@@ -299,6 +300,7 @@ namespace RFCommon
                     OnPropertyChanged("IsMirrorMode");
                     // Both notification paths are raised for the same property.
                     RaisePropertyChanged("IsMirrorMode");
+                    SaveSettings();
                 }
             }
         }
@@ -325,7 +327,9 @@ namespace RFCommon
                     }
 
 
-                    // This second clone outlives the using block, which disposes the working copy.
+                    // This second clone outlives the using block, which disposes the working copy;
+                    // it replaces, and frees, the previous frame's.
+                    _currentFrame?.Dispose();
                     _currentFrame = (Bitmap)bitmap.Clone();
                     bi = CONVERTER_BITMAP_BYTE.ToBitmapImage(_currentFrame);
                 }
@@ -342,9 +346,10 @@ namespace RFCommon
             catch (Exception exc)
             {
                 // After any frame error, a message is shown and capture stops, so frames stop
-                // arriving until the camera is started again.
+                // arriving until the camera is started again. StopCamera waits for this capture
+                // thread to end, so the UI thread runs it.
                 MessageBox.Show("Error on _videoSource_NewFrame:\n" + exc.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Hand);
-                StopCamera();
+                Application.Current.Dispatcher.BeginInvoke(new Action(StopCamera));
             }
         }
 
@@ -428,14 +433,15 @@ namespace RFCommon
 
         /// <summary>
         /// A separate, unstarted capture device is used only to read capabilities. The result
-        /// replaces the Resolutions collection instance.
+        /// refills the one Resolutions collection, so its bindings and handlers see the new list.
         /// </summary>
         public void GetResolutions()
         {
             if (gm.CurrentDevice != null)
             {
                 var captureDevice = new VideoCaptureDevice(gm.CurrentDevice.MonikerString);
-                gm.Resolutions = new ObservableCollection<VideoCapabilities>(captureDevice.VideoCapabilities);
+                gm.Resolutions.Clear();
+                foreach (var capabilities in captureDevice.VideoCapabilities) gm.Resolutions.Add(capabilities);
             }
         }
 
@@ -465,8 +471,8 @@ namespace RFCommon
                 SelectedQuality = savedQuality;
             }
 
-            // This handler is attached to the Resolutions instance that exists now. Once that list
-            // has items, the saved quality is reapplied.
+            // GetResolutions refills this list for each device chosen later. Once it has items, the
+            // selected quality is reapplied.
             Resolutions.CollectionChanged += (s, e) =>
             {
                 if (Resolutions.Any())
@@ -476,8 +482,8 @@ namespace RFCommon
                 }
             };
 
-            // Mirror mode is restored last. It is not written back here, because the IsMirrorMode
-            // setter does not save.
+            // Mirror mode is restored last; its setter saves it over the value that the quality's
+            // save wrote.
             IsMirrorMode = savedMirrorMode;
         }
 
