@@ -31,6 +31,22 @@ public class ExcelImportTests
     }
 
     [Fact]
+    public void AnEmptyHeaderCellStillGivesItsColumn()
+    {
+        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xlsx");
+        using (var package = new ExcelPackage(new FileInfo(path)))
+        {
+            var sheet = package.Workbook.Worksheets.Add("S");
+            sheet.Cells[1, 1].Value = "Tag"; sheet.Cells[1, 3].Value = "Qty";
+            sheet.Cells[2, 1].Value = "E1"; sheet.Cells[2, 2].Value = "x"; sheet.Cells[2, 3].Value = 3;
+            package.Save();
+        }
+        var table = myXL_EPPlus.GetDataTableFromExcel(path, 1, 0);
+        Assert.Equal(3, table.Columns.Count);
+        Assert.Equal("3", table.Rows[0]["Qty"]);
+    }
+
+    [Fact]
     public void StartRowZeroGivesGeneratedNames()
     {
         var table = myXL_EPPlus.GetDataTableFromExcel(Workbook(), 0, 0);
@@ -56,6 +72,7 @@ public class ClassComparerTests
         public int Qty { get; set; }
         public List<int> Ids { get; set; }
         public Inner Inner { get; set; }
+        public Inner[] Parts { get; set; }
         [DontCopy(true)] public string Secret { get; set; }
     }
     public class Slim { public string Name { get; set; } }
@@ -88,8 +105,9 @@ public class ClassComparerTests
     [Fact]
     public void ReflectionCopyCopiesNestedClassesSharesSystemValuesAndSkipsDontCopy()
     {
-        var source = new Sample { Name = "n", Ids = new List<int> { 5 }, Inner = new Inner { Label = "x" }, Secret = "s" };
+        var source = new Sample { Name = "n", Ids = new List<int> { 5 }, Inner = new Inner { Label = "x" }, Parts = new[] { new Inner() }, Secret = "s" };
         var copy = ClassComparer.DeepCopyReflection(source);
+        Assert.Same(source.Parts, copy.Parts);
         Assert.Equal("x", copy.Inner.Label);
         Assert.NotSame(source.Inner, copy.Inner);
         Assert.Same(source.Ids, copy.Ids);

@@ -74,7 +74,7 @@ public class SqlJobsTests
         var localDb = new SqlConnectionSettings(false) { Server = @"(LocalDB)\MSSQLLocalDB" };
 
         Assert.Equal("Server=srv,1433; Connection Timeout=5; Integrated Security=SSPI;", remoteSspi.ConnString);
-        Assert.Equal(@"Server=.\SQLEXPRESS; Connection Timeout=30; Integrated Security=false;", localWindows.ConnString);
+        Assert.Equal(@"Server=.\SQLEXPRESS; Connection Timeout=30; Integrated Security=SSPI;", localWindows.ConnString);
         Assert.Equal("Server=srv; USER ID=u; Password=p; Connection Timeout=30;Encrypt=true; TrustServerCertificate=false; Integrated Security = false;", remoteLogin.ConnString);
         Assert.Equal(@"Server=(LocalDB)\MSSQLLocalDB; Connection Timeout=30; Integrated Security = false;", localDb.ConnString);
         Assert.EndsWith("Integrated Security = true;", new SqlConnectionSettings(false) { Server = @".\SQLEXPRESS" }.ConnString);

@@ -27,7 +27,10 @@ namespace GarlaNix
         private bool mReIsVisible;
         private bool mReIsEnabled;
         
+        // Brushes cannot be serialized; a binary-loaded element has none until they are set.
+        [NonSerialized]
         private SolidColorBrush mReBackColor = new SolidColorBrush(Colors.White);
+        [NonSerialized]
         private SolidColorBrush mReForeColor = new SolidColorBrush(Colors.Green);
         private string mTargetUIElementName;
         private List<CLASS_RIGHT_ELEMENT> mChildrenElements;
@@ -90,7 +93,7 @@ namespace GarlaNix
             set
             {
                 mTargetUIElementName = value;
-                RaisePropertyChanged("mTargetUIElementName");
+                RaisePropertyChanged();
             }
         }
         
@@ -178,6 +181,7 @@ namespace GarlaNix
             set
             {
                 mReIsVisible = value;
+                RaisePropertyChanged();
             }
         }
         public bool ReIsEnabled
@@ -190,6 +194,7 @@ namespace GarlaNix
             set
             {
                 mReIsEnabled = value;
+                RaisePropertyChanged();
             }
         }
         /// <summary>

@@ -112,7 +112,7 @@ namespace GarlaNix
         /// <summary>
         /// Copies writable public properties of the runtime type, which needs a parameterless
         /// constructor. Values of other class types are copied recursively, while "System." types
-        /// such as string or List are assigned by reference.
+        /// such as string or List, and arrays, are assigned by reference.
         /// </summary>
         public static T DeepCopyReflection<T>(this T input)
         {
@@ -132,7 +132,7 @@ namespace GarlaNix
                 object value = property.GetValue(input);
 
                 // Value types fail IsClass and are copied by plain assignment.
-                if (value != null && value.GetType().IsClass && !value.GetType().FullName.StartsWith("System."))
+                if (value != null && value.GetType().IsClass && !value.GetType().IsArray && !value.GetType().FullName.StartsWith("System."))
 
                     property.SetValue(output, DeepCopyReflection((object)value));
                 else

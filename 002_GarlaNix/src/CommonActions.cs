@@ -78,9 +78,8 @@ namespace GarlaNix
                 try
                 {
                     pinger = new Ping();
-                    // Timeout is 6 ms, so any slower reply counts as unreachable. Unlike the
-                    // string overload, spaces are not stripped.
-                    PingReply reply = pinger.Send(GetIPHost(), 6);
+                    // Uses the default timeout. Unlike the string overload, spaces are not stripped.
+                    PingReply reply = pinger.Send(GetIPHost());
                     pingable = reply.Status == IPStatus.Success;
                 }
                 catch (PingException)

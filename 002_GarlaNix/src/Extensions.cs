@@ -34,7 +34,7 @@ namespace GarlaNix
 
 			using (var ms = new MemoryStream(imgBytes))
 			{
-				Bitmap img = new Bitmap(ms);
+				using Bitmap img = new Bitmap(ms);
 				Byte[] bmBytes;
 
 				ImageFormat format = img.RawFormat;

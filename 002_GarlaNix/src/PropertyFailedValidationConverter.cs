@@ -21,6 +21,8 @@ namespace GarlaNix
                 return new ArgumentNullException("parameter").ToString();
             }
 
+            // Until the binding has a source there is nothing required to show.
+            if (value == null) return Visibility.Collapsed;
             Type bindingExpType = value.GetType();
 
             PropertyInfo ownerProperty = bindingExpType.GetProperty(propertyName);

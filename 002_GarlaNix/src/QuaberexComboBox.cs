@@ -77,7 +77,8 @@ namespace GarlaNix
                 {
                     // The default view is shared by every control bound to the same ItemsSource,
                     // so they all see this filter.
-                    var lstItems = CollectionViewSource.GetDefaultView(ItemsSource);
+                    // Items added directly have no ItemsSource; the control's own Items view filters them.
+                    var lstItems = ItemsSource != null ? CollectionViewSource.GetDefaultView(ItemsSource) : (System.ComponentModel.ICollectionView)Items;
                     if (_searchstr != null)
                     {
                         // An empty search string still installs the filter, but the filter then

@@ -130,7 +130,8 @@ namespace GarlaNix
         {
             NAVFillForm.BizClassType = _current_item.GetType();
             var itemProperties = _current_item.GetType().GetProperties();
-            var gmProperties = GMInstance.GetType().GetProperties();
+            // Without a host object no field has a list to choose from.
+            var gmProperties = GMInstance?.GetType().GetProperties() ?? new PropertyInfo[0];
 
             // The deep copy is taken before any control is bound, so it holds the values as
             // loaded. The save handler compares it with the live item to build ObjectDifferences,
@@ -417,7 +418,7 @@ namespace GarlaNix
                         // Unlike the combo branch, isItNormal is set here even when no control was
                         // added.
                         dynamic lis_Vm = gmProperties.FirstOrDefault(p => p.Name == prop_attr.MultiItemsSource);
-                        var valFromVm = lis_Vm.GetValue(GMInstance);
+                        var valFromVm = lis_Vm?.GetValue(GMInstance);
                         if (lis_Vm != null)
                         {
                             QuaberexLabeledMultiChoice lc = new QuaberexLabeledMultiChoice()
@@ -629,10 +630,10 @@ namespace GarlaNix
                     // column name.
                     _PrimaryKeyName = prop_attr.NameInSql == null ? prop_attr.PropertyInfo.Name : prop_attr.NameInSql;
                 }
-                // && binds tighter than |, so this reads as IsIcon | (IsImage && type contains
-                // "byte"). An icon property enters this branch whatever its type.
+                // | binds tighter than &&, so this reads as (IsIcon | IsImage) && the type, such as
+                // System.Byte[], contains "Byte".
                 if (prop_attr.IsIcon | prop_attr.IsImage
-                    && prop_attr.PropertyInfo.PropertyType.ToString().Contains("byte"))
+                    && prop_attr.PropertyInfo.PropertyType.ToString().Contains("Byte"))
                 {
                     int height = 100;
                     if (prop_attr.HeightPixels > 0)

@@ -181,9 +181,11 @@ namespace GarlaNix
                 return;
             }
 
-            BackImage.Source = QuaberexImageProcessingExtensions.ImageSource_FromFile(myDialog.FileName);
+            // Set through BizImageSource, so the image keeps its binding and Change Color and
+            // Remove work on what is shown.
+            BizImageSource = QuaberexImageProcessingExtensions.ImageSource_FromFile(myDialog.FileName);
 
-            byte[] _maBILEDI = CONVERTER_BITMAP_BYTE.BitmapSource_to_ByteArray(BackImage.Source as System.Windows.Media.Imaging.BitmapSource);
+            byte[] _maBILEDI = CONVERTER_BITMAP_BYTE.BitmapSource_to_ByteArray(BizImageSource as System.Windows.Media.Imaging.BitmapSource);
             // Records the size before optimisation, or 0 when the conversion gives null.
             BizOptimizedSizeInBytesBefore = _maBILEDI?.Length ?? 0;
             System.Windows.Media.Imaging.BitmapSource _maKayanak_Convert_to_BItmapSource = CONVERTER_BITMAP_BYTE.ByteArray_to_BitmapSource(_maBILEDI);
@@ -203,20 +205,16 @@ namespace GarlaNix
             {
                 //'Sadece ikon olduğu ve kullanıcı rengini seçtiği zaman işleme alacak'
                 CONVERTER_BITMAP_BYTE.SourceTargetImagesClass _cevapVeKaynak = QuaberexImageProcessingExtensions.Quaberex_MAKE_CHANGES_TO_ICONS((System.Drawing.Bitmap)QuaberexImageProcessingExtensions.Quaberex_BitmapSource_To_Bitmap(_yeniREsimKaynagi as System.Windows.Media.Imaging.BitmapSource), (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#ff0000"), 20);
-                // Assigning Source directly replaces the XAML binding to BizImageSource, so later
-                // changes to BizImageSource no longer reach this image.
-                BackImage.Source = (System.Windows.Media.ImageSource)_cevapVeKaynak.TargetBitmapSource;
+                BizImageSource = (System.Windows.Media.ImageSource)_cevapVeKaynak.TargetBitmapSource;
                 BizImageInBytes = CONVERTER_BITMAP_BYTE.BitmapSource_to_ByteArray(_cevapVeKaynak.TargetBitmapSource);
 
             }
             else
             {
-                // Stores the bytes of the image as loaded from the file, not the resized one.
-                // BizOptimizedSizeInBytes below still measures the resized image.
-                SetValue(BizImageInBytesProperty, _maBILEDI);
+                // Stores the bytes of the resized image, which BizOptimizedSizeInBytes below measures.
+                SetValue(BizImageInBytesProperty, CONVERTER_BITMAP_BYTE.BitmapSource_to_ByteArray(_yeniREsimKaynagi as System.Windows.Media.Imaging.BitmapSource));
             }
-            // This always measures the resized image, even when the bytes stored above are the
-            // unresized ones.
+            // This always measures the resized image.
             BizOptimizedSizeInBytes = CONVERTER_BITMAP_BYTE.BitmapSource_to_ByteArray(_yeniREsimKaynagi as System.Windows.Media.Imaging.BitmapSource)?.Length ?? -1;
 
         }
@@ -235,8 +233,10 @@ namespace GarlaNix
         private void RotateeButton_Click(object sender, RoutedEventArgs e)
         {
             // Starts from the stored bytes, and the rotated bitmap is not written back. Each click
-            // therefore shows a 90° turn of the stored image, not of what is on screen.
-            System.Drawing.Bitmap _Aresim = CONVERTER_BITMAP_BYTE.ByteArray_to_Bitmap(BizImageInBytes);
+            // therefore shows a 90° turn of the stored image, not of what is on screen. With no
+            // stored image there is nothing to turn.
+            using System.Drawing.Bitmap _Aresim = CONVERTER_BITMAP_BYTE.ByteArray_to_Bitmap(BizImageInBytes);
+            if (_Aresim == null) return;
             _Aresim.RotateFlip(RotateFlipType.Rotate90FlipNone);
             BackImage.Source = (System.Windows.Media.ImageSource)CONVERTER_BITMAP_BYTE.Bitmap_to_BitmapSource(_Aresim);
             RaiseRotateClickEvent();
@@ -294,6 +294,8 @@ namespace GarlaNix
         {
 
             System.Windows.Media.Imaging.BitmapSource _kaynak = CONVERTER_BITMAP_BYTE.ByteArray_to_BitmapSource(CONVERTER_BITMAP_BYTE.BitmapSource_to_ByteArray(BizImageSource as System.Windows.Media.Imaging.BitmapSource));
+            // With no image there is nothing to recolour.
+            if (_kaynak == null) return;
 
             // The same ratio rule as the file load applies here: width = round(width/height ×
             // target height).
@@ -301,8 +303,8 @@ namespace GarlaNix
 
             var _yeniREsimKaynagi = CONVERTER_BITMAP_BYTE.PhotoOptimizer.BIZ_CREATE_RESIZED_IMAGESOURCE(_kaynak, Convert.ToInt32(Math.Round(en_cok_boyut * BizOptimizedSizePixels, 0)), BizOptimizedSizePixels);
             // BizIconColor must be a string that ColorConverter accepts, such as "#ff0000" or
-            // "#80ff0000".
-            System.Windows.Media.Color _renk = (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(BizIconColor);
+            // "#80ff0000"; unset, it is the "#ff0000" of the automatic colouring.
+            System.Windows.Media.Color _renk = (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(BizIconColor ?? "#ff0000");
             CONVERTER_BITMAP_BYTE.SourceTargetImagesClass _cevapVeKaynak = QuaberexImageProcessingExtensions.Quaberex_MAKE_CHANGES_TO_ICONS(QuaberexImageProcessingExtensions.Quaberex_BitmapSource_To_Bitmap(_yeniREsimKaynagi as System.Windows.Media.Imaging.BitmapSource), _renk, 20);
             // Set through the CLR property so that its setter also recomputes
             // BizOptimizedSizeInBytes, which the next line then overwrites.

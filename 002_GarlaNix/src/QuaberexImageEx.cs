@@ -169,13 +169,14 @@ namespace GarlaNix
         {
             // The decode can yield null. In that case ImageBin is left as it was, but the event
             // below still fires, so handlers cannot assume a crop took place.
-            var bmp = thisIMAGECLASS.ImageBin.ByteArray_to_Bitmap();
+            using var bmp = thisIMAGECLASS.ImageBin.ByteArray_to_Bitmap();
 
             if (bmp != null)
             {
                 // This round trip through BitmapSource keeps ImageBin in the same byte encoding
                 // that the other edit paths write.
-                thisIMAGECLASS.ImageBin = (bmp.AutoCrop() as System.Drawing.Bitmap).Bitmap_to_BitmapSource().BitmapSource_to_ByteArray();
+                using var cropped = bmp.AutoCrop() as System.Drawing.Bitmap;
+                thisIMAGECLASS.ImageBin = cropped.Bitmap_to_BitmapSource().BitmapSource_to_ByteArray();
             }
 
             // The event is raised after ImageBin is replaced, so handlers see the cropped bytes.
@@ -191,7 +192,7 @@ namespace GarlaNix
         {
 
 
-            var original_BMP = thisIMAGECLASS.ImageBin.ByteArray_to_Bitmap();
+            using var original_BMP = thisIMAGECLASS.ImageBin.ByteArray_to_Bitmap();
             if (original_BMP != null)
             {
                 // Only pixels exactly equal to Color.White, with RGB 255,255,255, become

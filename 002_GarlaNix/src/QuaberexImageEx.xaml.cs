@@ -202,8 +202,8 @@ public string BizTitle
 
         var aaa = (string)GetValue(BizTitLeProperty);
         // Reading this getter has a side effect: a title of "icon", in any letter case, makes the
-        // colour controls visible. A null title makes ToUpper throw.
-        if (aaa.ToUpper() == "ICON")
+        // colour controls visible.
+        if (aaa?.ToUpper() == "ICON")
         {
             BizIconColorVisibility = System.Windows.Visibility.Visible;
 
@@ -269,6 +269,12 @@ private void AddButton_Click(object sender, System.Windows.RoutedEventArgs e)
     {
         return;
     }
+    // Without an editable DataContext, only the display changes, as on a drop.
+    if (thisIMAGECLASS == null)
+    {
+        BackImage.Source = QuaberexImageProcessingExtensions.ImageSource_FromFile(GBOX1.FileName);
+        return;
+    }
 
     // The check is a case-sensitive substring match on the file name. The webp path writes
     // DataContext directly and returns, so it skips optimisation, crop, colour change and events.
@@ -301,10 +307,11 @@ private void AddButton_Click(object sender, System.Windows.RoutedEventArgs e)
     // Cropping runs after the resize, so it works on the smaller image.
     if (thisIMAGECLASS.AutoCrop)
     {
-        var bmp = thisIMAGECLASS.ImageBin.ByteArray_to_Bitmap();
+        using var bmp = thisIMAGECLASS.ImageBin.ByteArray_to_Bitmap();
         if (bmp != null)
         {
-            thisIMAGECLASS.ImageBin = (bmp.AutoCrop() as System.Drawing.Bitmap).Bitmap_to_BitmapSource().BitmapSource_to_ByteArray();
+            using var cropped = bmp.AutoCrop() as System.Drawing.Bitmap;
+            thisIMAGECLASS.ImageBin = cropped.Bitmap_to_BitmapSource().BitmapSource_to_ByteArray();
         }
     }
 
@@ -374,7 +381,7 @@ public static Bitmap CreateBitmapDeepCopy(Bitmap source)
 
 private void RotateButton_Click(object sender, System.Windows.RoutedEventArgs e)
 {
-    var bitmap = (BackImage.Source as System.Windows.Media.Imaging.BitmapSource).Quaberex_BitmapSource_To_Bitmap();
+    using var bitmap = (BackImage.Source as System.Windows.Media.Imaging.BitmapSource).Quaberex_BitmapSource_To_Bitmap();
 
     // This turns the image a quarter turn clockwise, so 300x200 becomes 200x300. The input is the
     // displayed image, not ImageBin.
@@ -454,7 +461,7 @@ private void SearchInternetButton_Click(object sender, System.Windows.RoutedEven
     WebBrowser wb = new WebBrowser();
 
     object param = (object)(findIcon);
-    MaterialDesignThemes.Wpf.DialogHostEx.ShowDialog(wb, param);
+    MaterialDesignThemes.Wpf.DialogHostEx.ShowDialog(this, param);
 }
 
 private void ZoomButton_Click(object sender, System.Windows.RoutedEventArgs e)
@@ -485,7 +492,7 @@ private void UserControl_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
             if (thisIMAGECLASS.ImageBin != null)
             {
-                QuaberexImageProcessingExtensions.Quaberex_BitmapSource_To_Bitmap(thisIMAGECLASS.ImageBinSource as System.Windows.Media.Imaging.BitmapSource);
+                QuaberexImageProcessingExtensions.Quaberex_BitmapSource_To_Bitmap(thisIMAGECLASS.ImageBinSource as System.Windows.Media.Imaging.BitmapSource)?.Dispose();
             }
 
         }
@@ -522,7 +529,7 @@ private void DownloadButton_Click(object sender, System.Windows.RoutedEventArgs 
         // Save document
         filename = dlg.FileName;
 
-        ByteArrayToFile(filename, bytes);
+        if (!ByteArrayToFile(filename, bytes)) MessageBox.Show("The image was not saved to " + filename);
     }
 }
 /// <summary>

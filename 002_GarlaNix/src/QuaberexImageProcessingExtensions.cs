@@ -24,7 +24,8 @@ namespace GarlaNix
 				// Convert the source bitmap to 32bpp if needed
 				if (System.Drawing.Image.GetPixelFormatSize(bmp.PixelFormat) != 32)
 				{
-					bmp = originalbmp.Clone(new System.Drawing.Rectangle(0, 0, bmp.Width, bmp.Height),
+					bmp.Dispose();
+					bmp = originalbmp.Clone(new System.Drawing.Rectangle(0, 0, originalbmp.Width, originalbmp.Height),
 						System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 				}
 
@@ -103,6 +104,11 @@ namespace GarlaNix
 			{
 				System.Windows.MessageBox.Show("Encoding error, please try another image");
 			}
+			finally
+			{
+				// The crop is a copy, so the working copy goes whatever the outcome.
+				bmp.Dispose();
+			}
 
 			return null;
 		}
@@ -138,14 +144,17 @@ namespace GarlaNix
 			int width = srs.PixelWidth;
 			int height = srs.PixelHeight;
 			int bytesPerPixel = (srs.Format.BitsPerPixel + 7) / 8;
-			int stride = width * bytesPerPixel;
+			// GDI+ rows start on four-byte boundaries.
+			int stride = (width * bytesPerPixel + 3) / 4 * 4;
 			byte[] pixels = new byte[height * stride];
 
 			// Copy the bitmap pixels
 			srs.CopyPixels(pixels, stride, 0);
 
-			bool bBmp = true;
-			try
+			// Each format is tried only for sources of its pixel size. The bitmap made over the
+			// pinned pixels is copied before the pin ends, so the result owns its own memory.
+			bool bBmp = bytesPerPixel == 4;
+			if (bBmp) try
 			{
 				fixed (byte* p1 = pixels)
 				{
@@ -155,7 +164,8 @@ namespace GarlaNix
 
 					//RGB 	16-bit words, from LSB: blue (5 bits), green (6 bits), red (5 bits) 	BYTE, from LSB: blue, green, red 24bppRgb
 					IntPtr ptr1 = new IntPtr(p1);
-					MyBmp = new Bitmap(width, height, stride, System.Drawing.Imaging.PixelFormat.Format32bppPArgb, ptr1);
+					using (var view = new Bitmap(width, height, stride, System.Drawing.Imaging.PixelFormat.Format32bppPArgb, ptr1))
+						MyBmp = new Bitmap(view);
 				}
 			}
 			catch
@@ -163,7 +173,7 @@ namespace GarlaNix
 				bBmp = false;
 			}
 
-			if (!bBmp)
+			if (!bBmp && bytesPerPixel == 3)
 			{
 				//Попробуем не с прозрачностью
 				try
@@ -176,8 +186,10 @@ namespace GarlaNix
 
 						//RGB 	16-bit words, from LSB: blue (5 bits), green (6 bits), red (5 bits) 	BYTE, from LSB: blue, green, red 24bppRgb
 						IntPtr ptr1 = new IntPtr(p1);
-						MyBmp = new Bitmap(width, height, stride, System.Drawing.Imaging.PixelFormat.Format24bppRgb, ptr1);
+						using (var view = new Bitmap(width, height, stride, System.Drawing.Imaging.PixelFormat.Format24bppRgb, ptr1))
+							MyBmp = new Bitmap(view);
 					}
+					bBmp = true;
 				}
 				catch
 				{
@@ -194,7 +206,8 @@ namespace GarlaNix
 					fixed (byte* p1 = pixels)
 					{
 						IntPtr ptr1 = new IntPtr(p1);
-						MyBmp = new Bitmap(width, height, stride, System.Drawing.Imaging.PixelFormat.Format8bppIndexed, ptr1);
+						using (var view = new Bitmap(width, height, stride, System.Drawing.Imaging.PixelFormat.Format8bppIndexed, ptr1))
+							MyBmp = new Bitmap(view);
 					}
 				}
 				catch
@@ -214,7 +227,10 @@ namespace GarlaNix
 			int width = srs.PixelWidth;
 			int height = srs.PixelHeight;
 			int bytesPerPixel = (srs.Format.BitsPerPixel + 7) / 8;
-			int stride = width * bytesPerPixel;
+			int stride = (width * bytesPerPixel + 3) / 4 * 4;
+			// The GDI+ format follows the source's pixel size; one-byte sources stay 1 bpp.
+			var format = bytesPerPixel == 4 ? System.Drawing.Imaging.PixelFormat.Format32bppArgb
+				: bytesPerPixel == 3 ? System.Drawing.Imaging.PixelFormat.Format24bppRgb : System.Drawing.Imaging.PixelFormat.Format1bppIndexed;
 
 			IntPtr bmpPtr = IntPtr.Zero;
 			try
@@ -225,7 +241,7 @@ namespace GarlaNix
 				srs.CopyPixels(new System.Windows.Int32Rect(0, 0, width, height), bmpPtr, height * stride, stride);
 
 				// Return a copy that does not depend on the allocated memory
-				using (var bitmap = new Bitmap(width, height, stride, System.Drawing.Imaging.PixelFormat.Format1bppIndexed, bmpPtr))
+				using (var bitmap = new Bitmap(width, height, stride, format, bmpPtr))
 				{
 					return new Bitmap(bitmap);
 				}
@@ -251,7 +267,8 @@ namespace GarlaNix
 
 			using (var ms = new MemoryStream())
 			{
-				decoder.DecodeFromBytes(bArray, bArray.Length).Save(ms, ImageFormat.Png);
+				using (var decoded = decoder.DecodeFromBytes(bArray, bArray.Length))
+					decoded.Save(ms, ImageFormat.Png);
 				image = ms.ToArray();
 			}
 

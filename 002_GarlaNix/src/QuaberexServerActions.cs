@@ -84,7 +84,7 @@ namespace GarlaNix
                     var disAs = (DisplayAsAttribute[])prop.GetCustomAttributes(typeof(DisplayAsAttribute), false);
                     string? str1 = disAs.Length > 0 ? (Application.Current.TryFindResource(disAs[0].Translation?.ToString() ?? "") as string) : "✪ " + prop.Name;
                     try { if (isReq && prop.PropertyType == typeof(String) && (string.IsNullOrEmpty(prop.GetValue(theItem) as string))) theErrorMessages += "\r\n 🡺 " + str1 + "\r\n"; } catch (Exception) { }
-                    if (isReq && (prop.PropertyType.FullName.Contains("System.Int") || prop.PropertyType.FullName.Contains("System.Byte") || prop.PropertyType.FullName.Contains("System.Decimal") || prop.PropertyType.FullName.Contains("System.DateTime") || prop.PropertyType.IsEnum) && (prop.GetValue(theItem) == null || Convert.ToInt32(prop.GetValue(theItem)) == 0)) theErrorMessages += "\r\n 🡺 " + str1 + "\r\n";
+                    if (isReq && (prop.PropertyType.FullName.Contains("System.Int") || prop.PropertyType.FullName.Contains("System.Byte") || prop.PropertyType.FullName.Contains("System.Decimal") || prop.PropertyType.FullName.Contains("System.DateTime") || prop.PropertyType.IsEnum) && (prop.GetValue(theItem) == null || (prop.GetValue(theItem) is DateTime date ? date == default : Convert.ToInt32(prop.GetValue(theItem)) == 0))) theErrorMessages += "\r\n 🡺 " + str1 + "\r\n";
                 }
             }
 
@@ -129,8 +129,10 @@ namespace GarlaNix
                 {
                     string checkUniq = theProp.PropertyInfo.GetValue(theItem)?.ToString();
                     DataTable dtAlreadyAvailableRecords = TSQL_SELECT("SELECT * FROM [" + (SqlTable_Of_Parent.StartsWith("IM+") ? "IM_" : "") + DB + "].[dbo].[" + SqlTable_Of_Parent.Replace("IM+", "") + "] WHERE " + theProp.NameInSql + $" = N'{checkUniq.Replace("'", "''")}';");
+                    // An edited record clashes with any row that is not itself.
+                    var keyProp = TheProps.First(o => o.IsPrimaryKey);
                     if (dtAlreadyAvailableRecords != null)
-                        if (EDITMODE.IsNew & dtAlreadyAvailableRecords.Rows.Count >= 1 || !EDITMODE.IsNew & dtAlreadyAvailableRecords.Rows.Count >= 2)
+                        if (EDITMODE.IsNew & dtAlreadyAvailableRecords.Rows.Count >= 1 || !EDITMODE.IsNew & dtAlreadyAvailableRecords.Rows.Cast<DataRow>().Any(r => r[keyProp.NameInSql ?? keyProp.PropertyInfo.Name]?.ToString() != keyProp.PropertyInfo.GetValue(theItem)?.ToString()))
                         {
                             theErrorMessages = "DUPL002: !!!The value \"" + theProp.PropertyInfo.GetValue(theItem)?.ToString() + "\" is already available, no need to create again!!!";
                             return theErrorMessages;
@@ -168,7 +170,8 @@ namespace GarlaNix
             //-------------
             sqlQryUpdate = sqlQryUpdate + string.Format(" WHERE {0}={1}", TheIDsqlColumn, PrimaryKeyProp.PropertyInfo.GetValue(theItem));
             //----------------
-            SqlCommand comm = new SqlCommand(isNew ? sqlQryInsert : sqlQryUpdate, TSQL_MakeConnection());
+            using SqlConnection connection = TSQL_MakeConnection();
+            using SqlCommand comm = new SqlCommand(isNew ? sqlQryInsert : sqlQryUpdate, connection);
 
             foreach (var theProp in TheProps)
             {
@@ -211,10 +214,11 @@ namespace GarlaNix
             //------------------
             if (PrimaryKeyProp.PropertyInfo.GetValue(theItem).ToString() == "0" || EDITMODE.IsNew)
             {
+                object retID = null;
                 try
                 {
                     int isOkAndChangeInCurrentCollection = 0;
-                    var retID = comm.ExecuteScalar();
+                    retID = comm.ExecuteScalar();
                     PrimaryKeyProp.PropertyInfo.SetValue(theItem, retID);
 
                     System.Reflection.PropertyInfo[] ObjectProperties = gmInstance.GetType().GetProperties();
@@ -261,14 +265,16 @@ namespace GarlaNix
                 }
                 catch (Exception ex)
                 {
+                    // Without a returned ID nothing was inserted, and the caller shows the error.
+                    if (retID == null) return "SRV010: " + ex.Message;
                     MessageBox.Show("SRV011: Saved but not added to dropdown list. Please restart the software. " + ex.Message);
                     // something went wrong, item was not added to list
                 }
             }
             else
             {
+                try { comm.ExecuteNonQuery(); } catch (Exception ex) { return "SRV010: " + ex.Message; }
                 EDITMODE.IsJustNowSaved = true;
-                comm.ExecuteNonQuery();
             }
 
             return theErrorMessages;

@@ -71,11 +71,14 @@ namespace GarlaNix
             aTimer.AutoReset = false;
             // DependencyPropertyDescriptor is used because DataGrid offers no public
             // ItemsSource-changed event. The handler keeps the grid referenced through the
-            // descriptor until it is removed, and it never is here.
+            // descriptor until it is removed, so it is removed while the grid is unloaded, as when
+            // its window closes, and added again when it is loaded.
             var dependencyPropertyDescriptor = DependencyPropertyDescriptor.FromProperty(ItemsSourceProperty, typeof(DataGrid));
             if (dependencyPropertyDescriptor != null)
             {
                 dependencyPropertyDescriptor.AddValueChanged(this, ThisIsCalledWhenPropertyIsChanged);
+                Unloaded += (s, e) => dependencyPropertyDescriptor.RemoveValueChanged(this, ThisIsCalledWhenPropertyIsChanged);
+                Loaded += (s, e) => { dependencyPropertyDescriptor.RemoveValueChanged(this, ThisIsCalledWhenPropertyIsChanged); dependencyPropertyDescriptor.AddValueChanged(this, ThisIsCalledWhenPropertyIsChanged); };
             }
 
             // Default label for the create button, used only while BizCreateNewText has no value
@@ -192,8 +195,8 @@ namespace GarlaNix
         }
 
         /// <summary>
-        /// Builds a live Label rather than a factory. Its Content is the FrameworkElementFactory
-        /// object itself, not an instantiated TextBlock.
+        /// Builds a live Label rather than a factory. Its content is shown through a template whose
+        /// tree is the TextBlock.
         /// </summary>
         private Label CreateHeaderLabel(ColumnHeaderAndWidth colInfo)
         {
@@ -225,7 +228,8 @@ namespace GarlaNix
             factoryLR.SetValue(VerticalAlignmentProperty, VerticalAlignment.Stretch);
             factoryLR.SetValue(Control.VerticalContentAlignmentProperty, VerticalAlignment.Top);
 
-            factoryLR.Content = factoryTB;
+            factoryLR.ContentTemplate = new DataTemplate { VisualTree = factoryTB };
+            factoryLR.Content = colInfo;
 
 
             return factoryLR;
@@ -255,19 +259,21 @@ namespace GarlaNix
         /// <summary>
         /// For a grid with BizFreezeUnderScrollView, swallows the wheel event and re-raises a copy
         /// on the nearest ScrollViewer ancestor, so the grid scrolls its outer page instead of
-        /// keeping the wheel to itself; any other grid scrolls its own rows. The sender must be a
-        /// Control. If no ScrollViewer is found, FindParent's result is dereferenced directly.
+        /// keeping the wheel to itself; any other grid, or one with no ScrollViewer ancestor, scrolls
+        /// its own rows. The sender must be a Control.
         /// </summary>
         public void BizMouseWheelEventHandler(object sender, MouseWheelEventArgs e)
         {
             if (!BizFreezeUnderScrollView) return;
+            var scrollViewer = QuaberexVisualHelper.FindParent<ScrollViewer>((Control)sender);
+            if (scrollViewer == null) return;
             e.Handled = true;
             MouseWheelEventArgs eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta)
             {
                 RoutedEvent = MouseWheelEvent,
                 Source = sender
             };
-            QuaberexVisualHelper.FindParent<ScrollViewer>((Control)sender).RaiseEvent(eventArg);
+            scrollViewer.RaiseEvent(eventArg);
         }
 
         public bool EnableFullTextSearch
@@ -521,7 +527,7 @@ namespace GarlaNix
                 // Clamps the start so it never lies after the current end: with end 10 March and a
                 // requested start of 12 March, the stored start becomes 10 March. If either side
                 // is null the comparison is false and the value is stored as given.
-                DateTime? myTime = ((DateTime?)GetValue(Biz_SelectedDate_EndProperty) > value) ? 
+                DateTime? myTime = ((DateTime?)GetValue(Biz_SelectedDate_EndProperty) < value) ? 
                                                                             (DateTime?)GetValue(Biz_SelectedDate_EndProperty): value;
                 SetValue(Biz_SelectedDate_StartProperty, myTime); 
             }

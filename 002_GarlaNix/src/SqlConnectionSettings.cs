@@ -31,13 +31,13 @@ namespace GarlaNix
         }
 
         /// <summary>
-        /// There are four forms. Integrated security gives SSPI for remote and false for local.
+        /// There are four forms. Integrated security gives SSPI, for remote and local alike.
         /// With SQL login, remote adds credentials and encryption with certificate validation,
         /// while local enables integrated security unless Server contains LOCALDB. Pq must not be
         /// null in the remote SQL-login form, and Server must not be null in the local one.
         /// </summary>
         public string ConnString => UseWindowsIntegratedSecurity ? 
-            (this.useRemoteDB ? $"Server={Server}; Connection Timeout={(TimeOut == 0 ? 5 : TimeOut)}; Integrated Security=SSPI;" : $"Server={Server}; Connection Timeout={(TimeOut == 0 ? 5 : TimeOut)}; Integrated Security=false;") 
+            (this.useRemoteDB ? $"Server={Server}; Connection Timeout={(TimeOut == 0 ? 5 : TimeOut)}; Integrated Security=SSPI;" : $"Server={Server}; Connection Timeout={(TimeOut == 0 ? 5 : TimeOut)}; Integrated Security=SSPI;") 
             : (this.useRemoteDB ? $"Server={Server}; USER ID={User}; Password={((Pq.Contains("00")) ? Pq : Pq)}; Connection Timeout={(TimeOut == 0 ? 5 : TimeOut)};Encrypt=true; TrustServerCertificate=false; Integrated Security = false;" : $"Server={Server}; Connection Timeout={(TimeOut == 0 ? 5 : TimeOut)}; Integrated Security = {(Server.ToUpper()?.Contains("LOCALDB") == true ? "false" : "true")};");
 
     }

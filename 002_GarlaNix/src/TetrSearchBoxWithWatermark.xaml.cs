@@ -26,7 +26,7 @@ namespace GarlaNix
         // Using a DependencyProperty as the backing store for Image.  
         // This enables animation, styling, binding, etc...
         public static readonly DependencyProperty ImageProperty =
-            DependencyProperty.Register("Source", typeof(string), typeof(TetrSearchBoxWithWatermark),
+            DependencyProperty.Register("Biz_Searchbox_Icon_Source", typeof(string), typeof(TetrSearchBoxWithWatermark),
                         new UIPropertyMetadata("Resources/BizW_Product.png"));
 
 

@@ -32,10 +32,12 @@ namespace GarlaNix
                     //startRow will determine if worksheet has header or not; without one the
                     //first row gives the column count
                     var headerRow = Math.Max(startRow, 1);
-                    foreach (var firstRowCell in ws.Cells[headerRow, 1, headerRow, ws.Dimension.End.Column])
+                    // Every column up to the last used one gets a table column, an empty header
+                    // cell too.
+                    for (int column = 1; column <= ws.Dimension.End.Column; column++)
                     {
                         // A startRow of 0 or less produces generated names such as "Column 1".
-                        tbl.Columns.Add(startRow > 0 ? firstRowCell.Text : string.Format("Column {0}", firstRowCell.Start.Column));
+                        tbl.Columns.Add(startRow > 0 ? ws.Cells[headerRow, column].Text : string.Format("Column {0}", column));
                     }
                     var startRowFetchData = startRow + 1;
                     // The last footerRowQty rows are dropped: a sheet ending at row 20 with 2
@@ -113,7 +115,7 @@ namespace GarlaNix
                     {
                         for (int j = 0; j < dataGridView1.Columns.Count; j++)
                         {
-                            if (dataGridView1.Columns[j].GetType() == typeof(System.Windows.Forms.DataGridViewImageColumn))
+                            if (dataGridView1.Columns[j].DataType == typeof(byte[]))
                             { continue; }
                             else if (dataGridView1.Rows[i][j].GetType() != typeof(System.DateTime))
                             {

@@ -48,10 +48,12 @@ namespace GarlaNix.Classes.AppHelpers
         /// </summary>
         public static int timeout = 3600;
         /// <summary>
-        /// Captured once when the type is first used, so elapsed times in the messages count from
-        /// then, not from the start of each sync.
+        /// Captured once when the type is first used.
         /// </summary>
         private static DateTime Started = System.DateTime.Now;
+        /// <summary>
+        /// Set as each sync starts; elapsed times in the messages count from it.
+        /// </summary>
         private static DateTime syncstarted;
 
         public static void StartSync(string providerConnectionString, string receiverConnectionString, int _timeout, string db)
@@ -103,14 +105,14 @@ namespace GarlaNix.Classes.AppHelpers
                 providerConnectionString = "server=" + providerConnectionString
                         + "; Database = "
                         + _DB_ + "; "
-                        + (providerConnectionString.ToLower().Contains(".\\") ? @"Integrated security=true;" : "")
+                        + @"Integrated security=true;"
                         + " ";
             }
             if (!receiverConnectionString.ToLower().Contains("initial cat") && !receiverConnectionString.ToLower().Contains("database"))
             {
-                // For the receiver only " Database = X;" is appended, so its string must already
-                // end with a ';' separator.
-                receiverConnectionString = receiverConnectionString + " Database = " + _DB_ + ";";
+                // For the receiver " Database = X;" is appended, after a ';' separator where its
+                // string has none.
+                receiverConnectionString = receiverConnectionString + (receiverConnectionString.TrimEnd().EndsWith(";") ? "" : ";") + " Database = " + _DB_ + ";";
             }
             return (providerConnectionString, receiverConnectionString);
         }
@@ -356,7 +358,7 @@ namespace GarlaNix.Classes.AppHelpers
             }
             private static string GetTimeElapsed()
             {
-                TimeSpan timeElapsed = DateTime.Now - Started;
+                TimeSpan timeElapsed = DateTime.Now - syncstarted;
                 // Whole minutes and zero-padded seconds; 125 seconds gives "2:05".
                 return string.Format("{0}:{1:00}", (int)timeElapsed.TotalMinutes, timeElapsed.Seconds);
             }
@@ -449,7 +451,7 @@ namespace GarlaNix.Classes.AppHelpers
 
             private static void locdbProvider_SyncProcessFailed(object sender, DbApplyChangeFailedEventArgs e)
             {
-                TimeSpan timeElapsed = DateTime.Now - Started;
+                TimeSpan timeElapsed = DateTime.Now - syncstarted;
 
                 string str = string.Format("{0}:{1:00}", (int)timeElapsed.TotalMinutes, timeElapsed.Seconds);
                 // Conflict is dereferenced without a check, so a failure with no conflict object
@@ -464,14 +466,14 @@ namespace GarlaNix.Classes.AppHelpers
 
             private static void dbProvider_SyncProgress(object sender, DbSyncProgressEventArgs e)
             {
-                TimeSpan timeElapsed = DateTime.Now - Started;
+                TimeSpan timeElapsed = DateTime.Now - syncstarted;
                 string str = string.Format("{0}:{1:00}", (int)timeElapsed.TotalMinutes, timeElapsed.Seconds);
 
                 CountCallBackEvent(null, $"Finalizing Provider {e.TableProgress.TableName}...{str} ");
             }
             private static void dbRemote_SyncProgress(object sender, DbSyncProgressEventArgs e)
             {
-                TimeSpan timeElapsed = DateTime.Now - Started;
+                TimeSpan timeElapsed = DateTime.Now - syncstarted;
                 string str = string.Format("{0}:{1:00}", (int)timeElapsed.TotalMinutes, timeElapsed.Seconds);
 
                 CountCallBackEvent(null, $"Finalizing Remote {e.TableProgress.TableName}...{str} ");

@@ -75,7 +75,16 @@ namespace GarlaNix.Classes.AppHelpers
 
             msiFileExeprocess.Exited += Process_Exited1;
             msiFileExeprocess.EnableRaisingEvents = true;
-            msiFileExeprocess.Start();
+            // Without the downloaded MSI the install cannot start; this thread has no other handler.
+            try
+            {
+                msiFileExeprocess.Start();
+            }
+            catch (Exception ex)
+            {
+                MessageEventHandler?.Invoke(null, "Error: localDB SQL 2019 not installed. " + ex.Message);
+                return;
+            }
 
             Console.WriteLine("Installation started");
         }
@@ -95,12 +104,13 @@ namespace GarlaNix.Classes.AppHelpers
             localDbServerExeprocess.EnableRaisingEvents = true;
             try
             {
-                // Any failure to start, such as sqllocaldb.exe not being on PATH, is ignored and
-                // no message is raised.
+                // A failure to start, such as sqllocaldb.exe not being on PATH, is reported.
                 localDbServerExeprocess.Start();
             }
-            catch
-            { }
+            catch (Exception ex)
+            {
+                MessageEventHandler?.Invoke(null, "Error: localDB SQL 2019 not started. " + ex.Message);
+            }
         }
 
         private static void Process_Exited2(object sender, EventArgs e)
@@ -351,7 +361,8 @@ namespace GarlaNix.Classes.AppHelpers
 
             {
 
-                // ComputerManagement10 is preferred over ComputerManagement when both exist.
+                // ComputerManagement10 is preferred over ComputerManagement when both exist; SQL
+                // Server 2012 and later have only a numbered one, such as ComputerManagement15.
                 if (availableNamespaces.Contains("ComputerManagement10"))
 
                 {
@@ -366,6 +377,11 @@ namespace GarlaNix.Classes.AppHelpers
 
                     wmiNamespaceRoot += @"\ComputerManagement";
 
+                }
+
+                else if (availableNamespaces.Exists(n => n.StartsWith("ComputerManagement")))
+                {
+                    wmiNamespaceRoot += @"\" + availableNamespaces.Find(n => n.StartsWith("ComputerManagement"));
                 }
 
                 else
