@@ -181,9 +181,9 @@ namespace GarlaNix
                 return;
             }
 
-            // Set through BizImageSource, so the image keeps its binding and Change Color and
-            // Remove work on what is shown.
-            BizImageSource = QuaberexImageProcessingExtensions.ImageSource_FromFile(myDialog.FileName);
+            // Set on BizImageSource, so the image keeps its binding and Change Color and Remove
+            // work on what is shown. SetValue skips the setter's size, which is worked out below.
+            SetValue(BizImageSourceProperty, QuaberexImageProcessingExtensions.ImageSource_FromFile(myDialog.FileName));
 
             byte[] _maBILEDI = CONVERTER_BITMAP_BYTE.BitmapSource_to_ByteArray(BizImageSource as System.Windows.Media.Imaging.BitmapSource);
             // Records the size before optimisation, or 0 when the conversion gives null.
@@ -205,7 +205,7 @@ namespace GarlaNix
             {
                 //'Sadece ikon olduğu ve kullanıcı rengini seçtiği zaman işleme alacak'
                 CONVERTER_BITMAP_BYTE.SourceTargetImagesClass _cevapVeKaynak = QuaberexImageProcessingExtensions.Quaberex_MAKE_CHANGES_TO_ICONS((System.Drawing.Bitmap)QuaberexImageProcessingExtensions.Quaberex_BitmapSource_To_Bitmap(_yeniREsimKaynagi as System.Windows.Media.Imaging.BitmapSource), (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#ff0000"), 20);
-                BizImageSource = (System.Windows.Media.ImageSource)_cevapVeKaynak.TargetBitmapSource;
+                SetValue(BizImageSourceProperty, _cevapVeKaynak.TargetBitmapSource);
                 BizImageInBytes = CONVERTER_BITMAP_BYTE.BitmapSource_to_ByteArray(_cevapVeKaynak.TargetBitmapSource);
 
             }
