@@ -34,7 +34,7 @@ namespace RFApp
                 DB = settings.Database,
                 UseWindowsIntegratedSecurity = settings.UseWindowsIntegratedSecurity,
                 User = settings.User,
-                Pq = settings.Password
+                Password = settings.Password
             };
             GM.DBSettings = sql;
             QuaberexServerActions.sqlsett = sql;

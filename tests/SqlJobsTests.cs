@@ -70,7 +70,7 @@ public class SqlJobsTests
     {
         var remoteSspi = new SqlConnectionSettings(true) { Server = "srv,1433", UseWindowsIntegratedSecurity = true, TimeOut = 0 };
         var localWindows = new SqlConnectionSettings(false) { Server = @".\SQLEXPRESS", UseWindowsIntegratedSecurity = true };
-        var remoteLogin = new SqlConnectionSettings(true) { Server = "srv", User = "u", Pq = "p" };
+        var remoteLogin = new SqlConnectionSettings(true) { Server = "srv", User = "u", Password = "p" };
         var localDb = new SqlConnectionSettings(false) { Server = @"(LocalDB)\MSSQLLocalDB" };
 
         Assert.Equal("Server=srv,1433; Connection Timeout=5; Integrated Security=SSPI;", remoteSspi.ConnString);

@@ -39,8 +39,9 @@ namespace GarlaNix
         }
 
         /// <summary>
-        /// classID defaults to -1 here, while the constructors at 22 and 49 leave it 0. A class
-        /// marked through either of those reports ClassID 0, not -1.
+        /// classID defaults to -1 here, while the four-argument constructor and the one with
+        /// extraFilterForReload leave it 0. A class marked through either of those reports
+        /// ClassID 0, not -1.
         /// </summary>
         public DisplayClassAsAttribute(string translation, string sqlTable, string icon, string vmTable, bool canBeEasilyDeleted, int classID = -1)
         {
@@ -92,7 +93,7 @@ namespace GarlaNix
         private bool searchIsVisible;
         /// <summary>
         /// This starts true, so the three- and four-argument constructors leave the combo enabled.
-        /// Only the constructors at 94 and 103 can turn it off.
+        /// Only the five- and six-argument constructors can turn it off.
         /// </summary>
         private bool isenabled = true;
 
@@ -146,8 +147,8 @@ namespace GarlaNix
         private bool isImage;
         private int heightPixels;
         /// <summary>
-        /// This is the default size unless the constructor at 136 is used. Its arguments come
-        /// height first, then width. The heightPixels constructor keeps 40 by 80 and only sets
+        /// This is the default size unless the constructor taking h and w is used. Its arguments
+        /// come height first, then width. The heightPixels constructor keeps 40 by 80 and only sets
         /// HeightPixels, which stays 0 for the other two constructors.
         /// </summary>
         double h = 40;

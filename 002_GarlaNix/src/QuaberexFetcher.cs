@@ -157,7 +157,7 @@ namespace GarlaNix
 
                 //NameInSqlTableAttribute ****************************************************
 
-                string NameInSqqlColumn = NameInSql.Length > 0 ? NameInSql[0].ColumnInSql : item.Name;
+                string NameInSqlColumn = NameInSql.Length > 0 ? NameInSql[0].ColumnInSql : item.Name;
 
                 //OrdinalNoAttribute ****************************************************
                 short OrdinalNoInt = OrdinalNo.Length > 0 ? OrdinalNo[0].OrdinalNo : (short)999;
@@ -165,7 +165,7 @@ namespace GarlaNix
 
                 // Only an explicit null column name from the SQL name attribute skips the
                 // property; without the attribute the property name is used.
-                if (NameInSqqlColumn != null)
+                if (NameInSqlColumn != null)
                 {
                     properties.Add(new PropertyAndAttributeInfo()
                     {
@@ -186,7 +186,7 @@ namespace GarlaNix
                         HeightPixels = HeightPixels,
                         AutoChangeColor = UseCorporateColorAutomatically,
                         UseAPPLanguages = UseAPPLanguages,
-                        NameInSql = NameInSqqlColumn,
+                        NameInSql = NameInSqlColumn,
                         ShowButNotSave = ReadOnly,
                         UseIconColumnForEachLanguage = UseIconColumnForEachLanguage,
                         UseIconTextColumnForEachLanguage = UseIconColumnTextForEachLanguage,

@@ -193,11 +193,11 @@ namespace GarlaNix
             // The aspect ratio keeps proportions when the height is fixed to
             // BizOptimizedSizePixels. For example, 400x200 with a target of 100 gives a width of
             // 200 and a height of 100.
-            double en_cok_boyut = (_maKayanak_Convert_to_BItmapSource.Width / _maKayanak_Convert_to_BItmapSource.Height);
+            double aspectRatio = (_maKayanak_Convert_to_BItmapSource.Width / _maKayanak_Convert_to_BItmapSource.Height);
 
             // Rounding to the nearest whole pixel gives the target width. A 3:2 image at height
             // 100 becomes 150x100.
-            var _yeniREsimKaynagi = CONVERTER_BITMAP_BYTE.PhotoOptimizer.BIZ_CREATE_RESIZED_IMAGESOURCE(_maKayanak_Convert_to_BItmapSource, Convert.ToInt32(Math.Round(en_cok_boyut * BizOptimizedSizePixels, 0)), BizOptimizedSizePixels);
+            var _yeniREsimKaynagi = CONVERTER_BITMAP_BYTE.PhotoOptimizer.BIZ_CREATE_RESIZED_IMAGESOURCE(_maKayanak_Convert_to_BItmapSource, Convert.ToInt32(Math.Round(aspectRatio * BizOptimizedSizePixels, 0)), BizOptimizedSizePixels);
 
             // Recolouring runs only for icons with Auto color checked, and it always uses the
             // fixed colour "#ff0000" with the value 20.
@@ -299,9 +299,9 @@ namespace GarlaNix
 
             // The same ratio rule as the file load applies here: width = round(width/height ×
             // target height).
-            double en_cok_boyut = (_kaynak.Width / _kaynak.Height);
+            double aspectRatio = (_kaynak.Width / _kaynak.Height);
 
-            var _yeniREsimKaynagi = CONVERTER_BITMAP_BYTE.PhotoOptimizer.BIZ_CREATE_RESIZED_IMAGESOURCE(_kaynak, Convert.ToInt32(Math.Round(en_cok_boyut * BizOptimizedSizePixels, 0)), BizOptimizedSizePixels);
+            var _yeniREsimKaynagi = CONVERTER_BITMAP_BYTE.PhotoOptimizer.BIZ_CREATE_RESIZED_IMAGESOURCE(_kaynak, Convert.ToInt32(Math.Round(aspectRatio * BizOptimizedSizePixels, 0)), BizOptimizedSizePixels);
             // BizIconColor must be a string that ColorConverter accepts, such as "#ff0000" or
             // "#80ff0000"; unset, it is the "#ff0000" of the automatic colouring.
             System.Windows.Media.Color _renk = (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(BizIconColor ?? "#ff0000");

@@ -409,13 +409,13 @@ namespace GarlaNix
         }
 
         //======================================================================== 
-        public static bool TSQL_NONQUERY(string qry3)
+        public static bool TSQL_NONQUERY(string query)
         {
             try
             {
                 using (SqlConnection cnn = TSQL_MakeConnection())
                 {
-                    SqlCommand comm = new SqlCommand(qry3, cnn);
+                    SqlCommand comm = new SqlCommand(query, cnn);
                     comm.ExecuteNonQuery();
                 }
                 return true;
@@ -425,13 +425,13 @@ namespace GarlaNix
         }
 
         //======================================================================== 
-        public static Exception? TSQL_NONQUERY_WITH_EXCEPTION(string qry3)
+        public static Exception? TSQL_NONQUERY_WITH_EXCEPTION(string query)
         {
             try
             {
                 using (SqlConnection cnn = TSQL_MakeConnection())
                 {
-                    SqlCommand comm = new SqlCommand(qry3, cnn);
+                    SqlCommand comm = new SqlCommand(query, cnn);
                     comm.ExecuteNonQuery();
                 }
                 return null;

@@ -14,14 +14,14 @@ namespace GarlaNix
 	/// </summary>
 	public static class RijndaelClassExtensions
 	{
-		static byte[] k = new byte[32];
-		static byte[] i = new byte[16];
+		static byte[] key = new byte[32];
+		static byte[] iv = new byte[16];
 		static RijndaelClassExtensions()
 		{
 			//По соли symetric AES шифрования
 			var DB_SoltMyString = QuaberexServerActions.sqlsett?.DB?.ToUpper()??"RF_TRIAL";
-			 k = System.Text.Encoding.ASCII.GetBytes(("KEY_" + DB_SoltMyString + new string('x', 32 - DB_SoltMyString.Length-4)));
-			 i = System.Text.Encoding.ASCII.GetBytes(("IVEC_" + DB_SoltMyString + new string('x', 32 - DB_SoltMyString.Length-4)).Substring(0, 16));
+			 key = System.Text.Encoding.ASCII.GetBytes(("KEY_" + DB_SoltMyString + new string('x', 32 - DB_SoltMyString.Length-4)));
+			 iv = System.Text.Encoding.ASCII.GetBytes(("IVEC_" + DB_SoltMyString + new string('x', 32 - DB_SoltMyString.Length-4)).Substring(0, 16));
 		}
 		public static string Hide(this string s)
 		{
@@ -48,8 +48,8 @@ namespace GarlaNix
 			using (var QuaberexRijndaelCrypto = new RijndaelManaged())
 			{
 
-				QuaberexRijndaelCrypto.Key = k;
-				QuaberexRijndaelCrypto.IV = i;
+				QuaberexRijndaelCrypto.Key = key;
+				QuaberexRijndaelCrypto.IV = iv;
 
 				// Create an encryptor to perform the stream transform.
 				var encryptor = QuaberexRijndaelCrypto.CreateEncryptor(QuaberexRijndaelCrypto.Key, QuaberexRijndaelCrypto.IV);
@@ -84,8 +84,8 @@ namespace GarlaNix
 			// with the specified key and IV.
 			using (var QuaberexRijndaelCrypto = new RijndaelManaged())
 			{
-				QuaberexRijndaelCrypto.Key = k;
-				QuaberexRijndaelCrypto.IV = i;
+				QuaberexRijndaelCrypto.Key = key;
+				QuaberexRijndaelCrypto.IV = iv;
 
 
 				// Create a decrytor to perform the stream transform.

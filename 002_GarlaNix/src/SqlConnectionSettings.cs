@@ -18,7 +18,7 @@ namespace GarlaNix
         public string DB { get; set; }
         public string Server { get; set; }
         public string User { get; set; }
-        public string Pq { get; set; }
+        public string Password { get; set; }
         public bool UseRemotDB => useRemoteDB;
         public bool UseWindowsIntegratedSecurity { get; set; }
         public int TimeOut
@@ -33,12 +33,12 @@ namespace GarlaNix
         /// <summary>
         /// There are four forms. Integrated security gives SSPI, for remote and local alike.
         /// With SQL login, remote adds credentials and encryption with certificate validation,
-        /// while local enables integrated security unless Server contains LOCALDB. Pq must not be
+        /// while local enables integrated security unless Server contains LOCALDB. Password must not be
         /// null in the remote SQL-login form, and Server must not be null in the local one.
         /// </summary>
         public string ConnString => UseWindowsIntegratedSecurity ? 
             (this.useRemoteDB ? $"Server={Server}; Connection Timeout={(TimeOut == 0 ? 5 : TimeOut)}; Integrated Security=SSPI;" : $"Server={Server}; Connection Timeout={(TimeOut == 0 ? 5 : TimeOut)}; Integrated Security=SSPI;") 
-            : (this.useRemoteDB ? $"Server={Server}; USER ID={User}; Password={((Pq.Contains("00")) ? Pq : Pq)}; Connection Timeout={(TimeOut == 0 ? 5 : TimeOut)};Encrypt=true; TrustServerCertificate=false; Integrated Security = false;" : $"Server={Server}; Connection Timeout={(TimeOut == 0 ? 5 : TimeOut)}; Integrated Security = {(Server.ToUpper()?.Contains("LOCALDB") == true ? "false" : "true")};");
+            : (this.useRemoteDB ? $"Server={Server}; USER ID={User}; Password={((Password.Contains("00")) ? Password : Password)}; Connection Timeout={(TimeOut == 0 ? 5 : TimeOut)};Encrypt=true; TrustServerCertificate=false; Integrated Security = false;" : $"Server={Server}; Connection Timeout={(TimeOut == 0 ? 5 : TimeOut)}; Integrated Security = {(Server.ToUpper()?.Contains("LOCALDB") == true ? "false" : "true")};");
 
     }
 }

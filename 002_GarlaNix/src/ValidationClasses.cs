@@ -185,7 +185,7 @@ namespace GarlaNix
         private string mLinkName;
         private string mServerPath;
         private string mServerUser;
-        private string mServerPq;
+        private string mServerPassword;
         private string mDatabase;
         private int mTimeOut;
         private bool mIsUsingLinkedServer;
@@ -251,13 +251,13 @@ namespace GarlaNix
             }
         }
 
-        public string ServerPq
+        public string ServerPassword
         {
-            get => mServerPq;
+            get => mServerPassword;
             set
             {
-                mServerPq = value;
-                RaisePropertyChanged(nameof(ServerPq));
+                mServerPassword = value;
+                RaisePropertyChanged(nameof(ServerPassword));
             }
         }
 

@@ -83,7 +83,7 @@ namespace GarlaNix
             }    
         }
 
-        public static void ExportDataTableToExcel(DataTable dataGridView1)
+        public static void ExportDataTableToExcel(DataTable dataTable)
         {
             string file = string.Empty;
             SaveFileDialog dialogue = new SaveFileDialog();
@@ -100,59 +100,59 @@ namespace GarlaNix
                 {
                     var ws = pck.Workbook.Worksheets.Add("Sheet A");
 
-                        for (int j = 1; j < dataGridView1.Columns.Count + 1; j++)
+                        for (int j = 1; j < dataTable.Columns.Count + 1; j++)
                         {
                             // The marker is stripped so it never appears in the sheet's header
                             // text.
-                            ws.Cells[1, j].Value = dataGridView1.Columns[j - 1].ColumnName.Replace("SuMhErE", "");
+                            ws.Cells[1, j].Value = dataTable.Columns[j - 1].ColumnName.Replace("SuMhErE", "");
                             ws.Cells[1, j].Style.Fill.PatternType = ExcelFillStyle.Solid;
                             ws.Cells[1, j].Style.Fill.BackgroundColor.SetColor(Color.Gray);
                             ws.Cells[1, j].Style.Font.Color.SetColor(Color.White);
                             ws.Cells[1, j].Style.WrapText = true;
                         }
-                    Decimal[] totalColSum = new Decimal[dataGridView1.Columns.Count];
-                    for (int i = 0; i < dataGridView1.Rows.Count; i++)
+                    Decimal[] totalColSum = new Decimal[dataTable.Columns.Count];
+                    for (int i = 0; i < dataTable.Rows.Count; i++)
                     {
-                        for (int j = 0; j < dataGridView1.Columns.Count; j++)
+                        for (int j = 0; j < dataTable.Columns.Count; j++)
                         {
-                            if (dataGridView1.Columns[j].DataType == typeof(byte[]))
+                            if (dataTable.Columns[j].DataType == typeof(byte[]))
                             { continue; }
-                            else if (dataGridView1.Rows[i][j].GetType() != typeof(System.DateTime))
+                            else if (dataTable.Rows[i][j].GetType() != typeof(System.DateTime))
                             {
                                 // Table row i lands in sheet row i + 2, because sheet rows start
                                 // at 1 and row 1 holds the headers.
-                                ws.Cells[i + 2, j + 1].Value = dataGridView1.Rows[i][j] != null ? dataGridView1.Rows[i][j].ToString() : "";
+                                ws.Cells[i + 2, j + 1].Value = dataTable.Rows[i][j] != null ? dataTable.Rows[i][j].ToString() : "";
                             }
                             else
                             {
                                 // Dates are written as text in the invariant general format, so
                                 // the output does not depend on the user's culture.
-                                ws.Cells[i + 2, j + 1].Value = dataGridView1.Rows[i][j] != null ? ((DateTime)(dataGridView1.Rows[i][j])).ToString("g", CultureInfo.InvariantCulture) : "";
+                                ws.Cells[i + 2, j + 1].Value = dataTable.Rows[i][j] != null ? ((DateTime)(dataTable.Rows[i][j])).ToString("g", CultureInfo.InvariantCulture) : "";
                             }
 
                             // Columns whose name contains the "SuMhErE" marker are totalled.
                             // DBNull counts as zero, and any other value must convert to decimal
                             // or the export throws.
-                            if (dataGridView1.Columns[j].ColumnName.Contains("SuMhErE"))
+                            if (dataTable.Columns[j].ColumnName.Contains("SuMhErE"))
                             {
-                                var o = dataGridView1.Rows[i][j];
+                                var o = dataTable.Rows[i][j];
                                 if (o == DBNull.Value) o = "0";
                                     totalColSum[j] += Convert.ToDecimal(o);
 
                             }
                         }
                     }
-                    for (int j = 0; j < dataGridView1.Columns.Count; j++)
+                    for (int j = 0; j < dataTable.Columns.Count; j++)
                     {
-                        if (dataGridView1.Columns[j].ColumnName.Contains("SuMhErE"))
+                        if (dataTable.Columns[j].ColumnName.Contains("SuMhErE"))
                         {
                             // Totals go one row below the data: with headers in row 1 and 10 data
                             // rows, totals land in row 12.
-                            ws.Cells[dataGridView1.Rows.Count + 2, j + 1].Value = totalColSum[j];
-                            ws.Cells[dataGridView1.Rows.Count + 2, j + 1].Style.Fill.PatternType = ExcelFillStyle.Solid;
-                            ws.Cells[dataGridView1.Rows.Count + 2, j + 1].Style.Fill.BackgroundColor.SetColor(Color.Gray);
-                            ws.Cells[dataGridView1.Rows.Count + 2, j + 1].Style.Font.Color.SetColor(Color.White);
-                            ws.Cells[dataGridView1.Rows.Count + 2, j + 1].Style.Font.Bold = true;
+                            ws.Cells[dataTable.Rows.Count + 2, j + 1].Value = totalColSum[j];
+                            ws.Cells[dataTable.Rows.Count + 2, j + 1].Style.Fill.PatternType = ExcelFillStyle.Solid;
+                            ws.Cells[dataTable.Rows.Count + 2, j + 1].Style.Fill.BackgroundColor.SetColor(Color.Gray);
+                            ws.Cells[dataTable.Rows.Count + 2, j + 1].Style.Font.Color.SetColor(Color.White);
+                            ws.Cells[dataTable.Rows.Count + 2, j + 1].Style.Font.Bold = true;
                         }
                     }
                     ws.Cells.AutoFitColumns();

@@ -31,8 +31,8 @@ namespace GarlaNix.Classes.AppHelpers
 
                 // download SQL2019-SSEI-Expr.exe
                 var tempPath = Path.GetTempPath();
-                // The downloaded media is put in the user's Downloads folder; Process_Exited
-                // expects the MSI under en-US there.
+                // The downloaded media is put in the user's Downloads folder;
+                // LocalDBDownload_Exited expects the MSI under en-US there.
                 var downloadPath = Environment.GetEnvironmentVariable("USERPROFILE") + "\\Downloads";
                 // The bootstrapper must sit next to the assembly; the assembly file name is
                 // removed from Location in either casing.
@@ -49,10 +49,10 @@ namespace GarlaNix.Classes.AppHelpers
                 startInfo.FileName = sqlExePath;
                 startInfo.Arguments = downloadOptions;
  
-                sqlExeprocess.Exited += Process_Exited;
+                sqlExeprocess.Exited += LocalDBDownload_Exited;
                 sqlExeprocess.EnableRaisingEvents = true;
-                // Runs asynchronously; when the download finishes, Process_Exited starts the MSI
-                // install.
+                // Runs asynchronously; when the download finishes, LocalDBDownload_Exited starts the
+                // MSI install.
                 sqlExeprocess.Start();
             }
         }
@@ -60,7 +60,7 @@ namespace GarlaNix.Classes.AppHelpers
         /// <summary>
         /// Runs on a thread-pool thread after the download exits, whatever its exit code.
         /// </summary>
-        private static void Process_Exited(object sender, EventArgs e)
+        private static void LocalDBDownload_Exited(object sender, EventArgs e)
         {
             var downloadPath = Environment.GetEnvironmentVariable("USERPROFILE") + "\\Downloads";
             Process msiFileExeprocess = new Process();
@@ -73,7 +73,7 @@ namespace GarlaNix.Classes.AppHelpers
             // finish unattended.
             msiFileStartInfo.Arguments = "/qb IACCEPTSQLLOCALDBLICENSETERMS=YES";
 
-            msiFileExeprocess.Exited += Process_Exited1;
+            msiFileExeprocess.Exited += LocalDBInstall_Exited;
             msiFileExeprocess.EnableRaisingEvents = true;
             // Without the downloaded MSI the install cannot start; this thread has no other handler.
             try
@@ -100,7 +100,7 @@ namespace GarlaNix.Classes.AppHelpers
             localDbServerStartInfo.UseShellExecute = true;
             localDbServerStartInfo.FileName = "sqllocaldb.exe";
             localDbServerStartInfo.Arguments = "start";
-            localDbServerExeprocess.Exited += Process_Exited2;
+            localDbServerExeprocess.Exited += LocalDBServer_Exited;
             localDbServerExeprocess.EnableRaisingEvents = true;
             try
             {
@@ -113,7 +113,7 @@ namespace GarlaNix.Classes.AppHelpers
             }
         }
 
-        private static void Process_Exited2(object sender, EventArgs e)
+        private static void LocalDBServer_Exited(object sender, EventArgs e)
         {
             if (((Process)sender).ExitCode == 0)
             {
@@ -137,12 +137,12 @@ namespace GarlaNix.Classes.AppHelpers
 
             msiFileStartInfo.FileName = siFilePath;
 
-            msiFileExeprocess.Exited += Process_Exited3;
+            msiFileExeprocess.Exited += SyncFrameworkX64Install_Exited;
             msiFileExeprocess.EnableRaisingEvents = true;
             msiFileExeprocess.Start();
         }
 
-        private static void Process_Exited3(object sender, EventArgs e)
+        private static void SyncFrameworkX64Install_Exited(object sender, EventArgs e)
         {
             // x86
             Process msiFileExeprocess = new Process();
@@ -153,17 +153,17 @@ namespace GarlaNix.Classes.AppHelpers
 
             msiFileStartInfo.FileName = siFilePath;
 
-            msiFileExeprocess.Exited += Process_Exited4;
+            msiFileExeprocess.Exited += SyncFrameworkX86Install_Exited;
             msiFileExeprocess.EnableRaisingEvents = true;
             msiFileExeprocess.Start();
         }
 
-        private static void Process_Exited4(object sender, EventArgs e)
+        private static void SyncFrameworkX86Install_Exited(object sender, EventArgs e)
         {
             // Only the x86 exit code is reported; the x64 result is not checked.
             if (((Process)sender).ExitCode == 0)
             {
-                // Shown from a thread-pool thread without the dispatcher, unlike Process_Exited1.
+                // Shown from a thread-pool thread without the dispatcher, unlike LocalDBInstall_Exited.
                 MessageBox.Show("Sync is installed");
             }
             else
@@ -171,7 +171,7 @@ namespace GarlaNix.Classes.AppHelpers
                 MessageBox.Show("Sync installation exited with code " + ((Process)sender).ExitCode);
             }
         }
-        private static void Process_Exited1(object sender, EventArgs e)
+        private static void LocalDBInstall_Exited(object sender, EventArgs e)
         {
             System.Diagnostics.Process process = (System.Diagnostics.Process)sender;
             if (process.ExitCode == 0)
