@@ -134,7 +134,7 @@ namespace GarlaNix
                 // Value types fail IsClass and are copied by plain assignment.
                 if (value != null && value.GetType().IsClass && !value.GetType().IsArray && !value.GetType().FullName.StartsWith("System."))
 
-                    property.SetValue(output, DeepCopyReflection((object)value));
+                    property.SetValue(output, DeepCopyReflection(value));
                 else
                     property.SetValue(output, value);
             }

@@ -259,7 +259,7 @@ namespace GarlaNix
 						data = XDocument.Parse(val);
 						foreach (var desc in data.Descendants(LANG))
 						{
-							returnValue = desc.Value.ToString();
+							returnValue = desc.Value;
 						}
 
 

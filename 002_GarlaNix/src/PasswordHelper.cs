@@ -48,7 +48,7 @@ namespace GarlaNix
 			PasswordBox passwordBox = sender as PasswordBox;
 			passwordBox.PasswordChanged -= PasswordChanged;
 
-			if (!(bool)GetIsUpdating(passwordBox))
+			if (!GetIsUpdating(passwordBox))
 			{
 				passwordBox.Password = (string)e.NewValue;
 			}

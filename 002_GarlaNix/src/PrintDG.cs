@@ -122,7 +122,7 @@ namespace GarlaNix
 
                     var bx = (o as DataGridBoundColumn).Binding as Binding;
                     headerbindinglist.Add(bx.Path.Path);
-                    PropertyInfo prop = dctype.FirstOrDefault(p => p.Name == bx.Path.Path.ToString());
+                    PropertyInfo prop = dctype.FirstOrDefault(p => p.Name == bx.Path.Path);
                     var cs = GetColumnSpan(prop);
                     tr.Cells[i].ColumnSpan = cs.ColSpan;
                     headerspanlist.Add(cs);

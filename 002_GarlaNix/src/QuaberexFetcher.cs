@@ -63,7 +63,7 @@ namespace GarlaNix
                 var OnlyAdmin = (OnlyAdminAttribute[])item.GetCustomAttributes(typeof(OnlyAdminAttribute), false);
 
                 //DisplayAs ****************************************************
-                string Translation = DisplayAs.Length > 0 ? (Application.Current.TryFindResource(DisplayAs[0].Translation?.ToString() ?? "") as string) : "✪ " + item.Name;
+                string Translation = DisplayAs.Length > 0 ? (Application.Current.TryFindResource(DisplayAs[0].Translation ?? "") as string) : "✪ " + item.Name;
                 // Without a DisplayAs attribute the tag is empty, while the label falls back to
                 // the property name prefixed with a marker, so unlabelled fields stand out on
                 // forms.
@@ -101,7 +101,7 @@ namespace GarlaNix
 
                 // With no attachment attribute the parent type is the enum value for zero and the
                 // related ID property is null.
-                DocumentNature attachmentParentType = (DocumentNature)(AttachmentAttribute.Length > 0 ? (int)AttachmentAttribute[0].ParentType : 0);
+                DocumentNature attachmentParentType = AttachmentAttribute.Length > 0 ? AttachmentAttribute[0].ParentType : 0;
                 string attachmentRelatedID = AttachmentAttribute.Length > 0 ? AttachmentAttribute[0].RelatedIDProperty : null;
 
                 //SampleButton
@@ -133,7 +133,7 @@ namespace GarlaNix
                 string DisplayAsGridColumns = UseAsGrid.Length > 0 ? UseAsGrid[0].GridColumns : "";
 
                 //DisplayAs ****************************************************
-                string IconString = DisplayAs.Length > 0 ? DisplayAs[0].Icon?.ToString() : "";
+                string IconString = DisplayAs.Length > 0 ? DisplayAs[0].Icon : "";
 
                 //ComboAs ****************************************************
                 string ComboSelectedPath = ComboAs.Length > 0 ? ComboAs[0].SelectedPath : "";

@@ -140,13 +140,13 @@ namespace GarlaNix
 
             DisplayClassAsAttribute[] attr = (DisplayClassAsAttribute[])_current_item.GetType().GetCustomAttributes(typeof(DisplayClassAsAttribute), false);
             EDITMODE.BizTitle = attr.Length > 0 ?
-                (TryFindResource($"{attr[0].Translation?.ToString() ?? ".."}") as string) :
+                (TryFindResource($"{attr[0].Translation ?? ".."}") as string) :
                 _current_item.GetType().Name;
 
             // "XX" is the resource key used when the class has no DisplayClassAs attribute or no
             // Translation. The reference set on the next line replaces the title assigned just
             // above, and follows later resource changes.
-            string toFind = attr.Length == 0 ? "XX" : attr[0].Translation?.ToString() ?? "XX";
+            string toFind = attr.Length == 0 ? "XX" : attr[0].Translation ?? "XX";
             EDITMODE.SetResourceReference(QuaberexEditOrNewMode.BizTitleProperty, toFind);
 
             bool canBeEasilyDeleted = attr.Length > 0 ? attr[0].CanBeEasilyDeleted : false;

@@ -204,7 +204,7 @@ namespace GarlaNix
             if (BizIconColorVisibility == System.Windows.Visibility.Visible && BizAutoChangeColor == true)
             {
                 //'Sadece ikon olduğu ve kullanıcı rengini seçtiği zaman işleme alacak'
-                CONVERTER_BITMAP_BYTE.SourceTargetImagesClass _cevapVeKaynak = QuaberexImageProcessingExtensions.Quaberex_MAKE_CHANGES_TO_ICONS((System.Drawing.Bitmap)QuaberexImageProcessingExtensions.Quaberex_BitmapSource_To_Bitmap(_yeniREsimKaynagi as System.Windows.Media.Imaging.BitmapSource), (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#ff0000"), 20);
+                CONVERTER_BITMAP_BYTE.SourceTargetImagesClass _cevapVeKaynak = QuaberexImageProcessingExtensions.Quaberex_MAKE_CHANGES_TO_ICONS(QuaberexImageProcessingExtensions.Quaberex_BitmapSource_To_Bitmap(_yeniREsimKaynagi as System.Windows.Media.Imaging.BitmapSource), (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#ff0000"), 20);
                 SetValue(BizImageSourceProperty, _cevapVeKaynak.TargetBitmapSource);
                 BizImageInBytes = CONVERTER_BITMAP_BYTE.BitmapSource_to_ByteArray(_cevapVeKaynak.TargetBitmapSource);
 
@@ -238,7 +238,7 @@ namespace GarlaNix
             using System.Drawing.Bitmap _Aresim = CONVERTER_BITMAP_BYTE.ByteArray_to_Bitmap(BizImageInBytes);
             if (_Aresim == null) return;
             _Aresim.RotateFlip(RotateFlipType.Rotate90FlipNone);
-            BackImage.Source = (System.Windows.Media.ImageSource)CONVERTER_BITMAP_BYTE.Bitmap_to_BitmapSource(_Aresim);
+            BackImage.Source = CONVERTER_BITMAP_BYTE.Bitmap_to_BitmapSource(_Aresim);
             RaiseRotateClickEvent();
         }
         public event RoutedEventHandler BizDeleteClicked

@@ -82,7 +82,7 @@ namespace GarlaNix
                 if (isReq)
                 {
                     var disAs = (DisplayAsAttribute[])prop.GetCustomAttributes(typeof(DisplayAsAttribute), false);
-                    string? str1 = disAs.Length > 0 ? (Application.Current.TryFindResource(disAs[0].Translation?.ToString() ?? "") as string) : "✪ " + prop.Name;
+                    string? str1 = disAs.Length > 0 ? (Application.Current.TryFindResource(disAs[0].Translation ?? "") as string) : "✪ " + prop.Name;
                     try { if (isReq && prop.PropertyType == typeof(String) && (string.IsNullOrEmpty(prop.GetValue(theItem) as string))) theErrorMessages += "\r\n 🡺 " + str1 + "\r\n"; } catch (Exception) { }
                     if (isReq && (prop.PropertyType.FullName.Contains("System.Int") || prop.PropertyType.FullName.Contains("System.Byte") || prop.PropertyType.FullName.Contains("System.Decimal") || prop.PropertyType.FullName.Contains("System.DateTime") || prop.PropertyType.IsEnum) && (prop.GetValue(theItem) == null || (prop.GetValue(theItem) is DateTime date ? date == default : Convert.ToInt32(prop.GetValue(theItem)) == 0))) theErrorMessages += "\r\n 🡺 " + str1 + "\r\n";
                 }
@@ -125,7 +125,7 @@ namespace GarlaNix
                 }
 
 
-                if (theProp.IsUnique & theProp.PropertyInfo.PropertyType.Name.ToString().ToUpper() == "STRING" && !string.IsNullOrWhiteSpace(theProp.PropertyInfo.GetValue(theItem)?.ToString()))
+                if (theProp.IsUnique & theProp.PropertyInfo.PropertyType.Name.ToUpper() == "STRING" && !string.IsNullOrWhiteSpace(theProp.PropertyInfo.GetValue(theItem)?.ToString()))
                 {
                     string checkUniq = theProp.PropertyInfo.GetValue(theItem)?.ToString();
                     DataTable dtAlreadyAvailableRecords = TSQL_SELECT("SELECT * FROM [" + (SqlTable_Of_Parent.StartsWith("IM+") ? "IM_" : "") + DB + "].[dbo].[" + SqlTable_Of_Parent.Replace("IM+", "") + "] WHERE " + theProp.NameInSql + $" = N'{checkUniq.Replace("'", "''")}';");
@@ -187,7 +187,7 @@ namespace GarlaNix
                     else if (theProp.IsSecretForUser)
                     {
                         if (!String.IsNullOrEmpty(str2SecretHashFactor) & !String.IsNullOrEmpty(strU))
-                            comm.Parameters.AddWithValue(theProp.NameInSql!, sha256_hash((string)strU + str2SecretHashFactor) ?? (object)DBNull.Value);
+                            comm.Parameters.AddWithValue(theProp.NameInSql!, sha256_hash(strU + str2SecretHashFactor) ?? (object)DBNull.Value);
                     }
                     else if (theProp.IsIcon | theProp.IsImage)
                     {
