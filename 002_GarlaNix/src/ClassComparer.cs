@@ -36,8 +36,6 @@ namespace GarlaNix
                 {
                     try
                     {
-                        var name = prop.Name;
-                        var type = prop;
                         object orig = prop.GetValue(original);
                         object mut = propertiesMut.FirstOrDefault(o => o.Name == prop.Name)
                                      .GetValue(mutated);  //may throw an exception if null.
@@ -146,7 +144,6 @@ namespace GarlaNix
         /// </summary>
         public static bool IsNumericType(this Type type)
         {
-            var result = Type.GetTypeCode(type);
             switch (Type.GetTypeCode(type))
             {
                 case TypeCode.Byte:

@@ -35,21 +35,18 @@ namespace GarlaNix
 			using (var ms = new MemoryStream(imgBytes))
 			{
 				using Bitmap img = new Bitmap(ms);
-				Byte[] bmBytes;
 
 				ImageFormat format = img.RawFormat;
 				int originalWidth = img.Width;
 				int originalHeight = img.Height;
 				int maxWidth = width;
-				int maxHeight = (Convert.ToInt32((maxWidth * originalHeight) / originalWidth));
+				int maxHeight = maxWidth * originalHeight / originalWidth;
 				using (var newImg = new Bitmap(img, maxWidth, maxHeight))
 				{
 					using (var ms2 = new MemoryStream())
 					{
 						newImg.Save(ms2, format);
-						bmBytes = ms2.ToArray();
-
-						return bmBytes;
+						return ms2.ToArray();
 					}
 				}
 			}
@@ -62,15 +59,13 @@ namespace GarlaNix
 				new XmlSerializer(o.GetType()).Serialize(writer, o);
 			}
 
-			string returnStr = "";
 			using (var stringWriter = new StringWriter())
 			{
 				using (XmlWriter writer = XmlWriter.Create(stringWriter))
 				{
 					doc.DocumentElement.WriteTo(writer);
 					writer.Flush();
-					returnStr = stringWriter.GetStringBuilder().ToString();
-					return returnStr;
+					return stringWriter.GetStringBuilder().ToString();
 				}
 			}
 		}

@@ -702,7 +702,6 @@ namespace GarlaNix
                         _current_item.GetType().GetProperty(prop_attr.PropertyInfo.Name)
                         .GetValue(_current_item)
                     };
-                    var ddd = imgcont.DataContext as CLASS_IMAGE_EDITABLE;
                     JoinImage(imgcont);
 
                     CONTROLS_IMAGES.Children.Add(imgcont);
@@ -764,7 +763,6 @@ namespace GarlaNix
         private void El_BizEditClicked(object sender, RoutedEventArgs e)
         {
             QuaberexImageEditable quaberexImg = ((QuaberexImageEditable)sender);
-            var cima = quaberexImg.DataContext as CLASS_IMAGE_EDITABLE;
             var imgsrc = quaberexImg.BizImageSource as BitmapSource;
             quaberexImg.BizImageInBytes = imgsrc.BitmapSource_to_ByteArray();
         }

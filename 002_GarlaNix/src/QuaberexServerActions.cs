@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Security.Cryptography;
@@ -327,8 +326,6 @@ namespace GarlaNix
                                 {
                                     if (se.Number > 0)
                                     {
-                                        //for dugging purposes
-                                        var x = se.Number;
                                         cn.Close();
                                         return null;//something went wrong in execution
                                     }
@@ -355,7 +352,6 @@ namespace GarlaNix
         public static int? TSQL_SCALAR(string qrySelect)
         {
             int? retValue = null;
-            var userData = new DataSet();
             using (SqlConnection cn = TSQL_MakeConnection()!)
             {
                 if (cn != null && cn.State == ConnectionState.Open)
@@ -385,9 +381,6 @@ namespace GarlaNix
                                 {
                                     if (se.Number > 0)
                                     {
-
-
-                                        var x = se.Number;
                                         return null;//something went wrong in execution
                                     }
                                     else
@@ -420,8 +413,8 @@ namespace GarlaNix
                 }
                 return true;
             }
-            catch (SqlException ex) { int line = new StackTrace(ex, true).GetFrame(0).GetFileLineNumber(); return false; }
-            catch (Exception ex) { int line = new StackTrace(ex, true).GetFrame(0).GetFileLineNumber(); return false; }
+            catch (SqlException) { return false; }
+            catch (Exception) { return false; }
         }
 
         //======================================================================== 
@@ -438,23 +431,18 @@ namespace GarlaNix
             }
             catch (SqlException sqlException)
             {
-                int line = new StackTrace(sqlException, true).GetFrame(0).GetFileLineNumber();
                 return sqlException;
             }
             catch (Exception exception)
             {
-                int line = new StackTrace(exception, true).GetFrame(0).GetFileLineNumber();
                 return exception;
             }
         }
         //======================================================================== 
         public static SqlConnection? TSQL_MakeConnection()
         {
-            SqlCommand command = new SqlCommand();
             SqlConnection cnn = new SqlConnection();
-            var szConn = sqlsett.ConnString;
-            cnn.ConnectionString = szConn;
-            command.Connection = cnn;
+            cnn.ConnectionString = sqlsett.ConnString;
             try
             {
                 cnn.Open();
