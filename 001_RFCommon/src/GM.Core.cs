@@ -15,7 +15,7 @@ namespace RFCommon
         public static GM gm;
         public int LLRPQueueSize = 500;
         private ObservableCollection<Situation> mSituationsFound;
-        private ObservableCollection<ThreePropCollection> mBingo;
+        private ObservableCollection<ThreePropCollection> mBingoLeftInNewPlace;
         private ObservableCollection<ThreePropCollection> mBingoSimplyFound;
         private ObservableCollection<ThreePropCollection> mBingoOnForkLiftButNotOffloaded;
         private ObservableCollection<ThreePropCollection> mBingoThird;

@@ -604,7 +604,7 @@ namespace RFCommon
             DoRealSimulation("CS203X");
         }
 
-        public ObservableCollection<ThreePropCollection> __BingoLeftInNewPlace { get => mBingo; set { mBingo = value; RaisePropertyChanged("__BingoLeftInNewPlace"); } }
+        public ObservableCollection<ThreePropCollection> __BingoLeftInNewPlace { get => mBingoLeftInNewPlace; set { mBingoLeftInNewPlace = value; RaisePropertyChanged("__BingoLeftInNewPlace"); } }
 
         public ObservableCollection<ThreePropCollection> __BingoSimplyFound
         {
@@ -707,7 +707,7 @@ namespace RFCommon
         {
             get
             {
-                var ss = new ObservableCollection<SimPacketItem>(new SimPacketItem[] {
+                var steps = new ObservableCollection<SimPacketItem>(new SimPacketItem[] {
 
                     new SimPacketItem()
          {
@@ -789,9 +789,7 @@ namespace RFCommon
 
                 });
 
-                var obj = new SimPacket() { SimPacketItems = ss, PacketName = "Դրվեց բջջում" };
-
-                return obj;
+                return new SimPacket() { SimPacketItems = steps, PacketName = "Դրվեց բջջում" };
             }
         }
         /// <summary>
@@ -802,7 +800,7 @@ namespace RFCommon
         {
             get
             {
-                var ss = new ObservableCollection<SimPacketItem>(new SimPacketItem[] {
+                var steps = new ObservableCollection<SimPacketItem>(new SimPacketItem[] {
 
                     new SimPacketItem()
          {
@@ -878,8 +876,7 @@ namespace RFCommon
 
 
                 });
-                var obj = new SimPacket() { SimPacketItems = ss, PacketName = "Հանվեց բջջից" };
-                return obj;
+                return new SimPacket() { SimPacketItems = steps, PacketName = "Հանվեց բջջից" };
             }
         }
 
